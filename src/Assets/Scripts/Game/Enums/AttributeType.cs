@@ -1,0 +1,9 @@
+public enum AttributeType
+{
+    None,
+    Thunder,
+    Water,
+    Flame,
+    Light,
+    Darkness
+}
