@@ -28,6 +28,7 @@ public class StoneAddController : MonoBehaviour {
     //  アプリ内課金用
     //--------------------------------------------
     [SerializeField] private Purchaser	purchaser;									// 購入管理
+    [SerializeField] private AdManager	adManager;									// 動画広告
     [SerializeField] private Button    button;                                      // ボタンコントローラー
     [SerializeField] private GameObject	lockScreenForPurchase;						// 購入中画面ロック用ウィンドウ
     [SerializeField] private Text		textLockScreen;								// ロックスクリーンテキスト
@@ -163,6 +164,7 @@ public class StoneAddController : MonoBehaviour {
 	//--------------------------------------------
 	public void OnClickWatchAdMovie()
 	{
+		adManager.ShowAd( isWatched => { if ( isWatched ) { AddCrystalByWatchMovie(); } } );
 	}
 
 	//--------------------------------------------

@@ -1073,7 +1073,7 @@ public class BattleEvent : MonoBehaviour {
                     playerData.SetBleed();
                 }
             }
-            se = isAvoidEnemyAttack ? SoundManager.SE.Avoid : SoundManager.SE.Monster_Bleed;
+            se = isAvoidEnemyAttack ? SoundManager.SE.AttackMiss : SoundManager.SE.Monster_Cut;
         }
         else if (isHitPercent(_MonsterData.Actrate07))
         {
@@ -1092,7 +1092,7 @@ public class BattleEvent : MonoBehaviour {
                     }
                 }
             }
-            se = isAvoidEnemyAttack ? SoundManager.SE.Avoid : SoundManager.SE.Monster_Stone;
+            se = isAvoidEnemyAttack ? SoundManager.SE.AttackMiss : SoundManager.SE.Monster_Stone;
         }
         else if (isHitPercent(_MonsterData.Actrate06))
         {
@@ -1106,7 +1106,7 @@ public class BattleEvent : MonoBehaviour {
                     playerData.SetParalysis();
                 }
             }
-            se = isAvoidEnemyAttack ? SoundManager.SE.Avoid : SoundManager.SE.Monster_palaly;
+            se = isAvoidEnemyAttack ? SoundManager.SE.AttackMiss : SoundManager.SE.Monster_palaly;
         }
         else if (isHitPercent(_MonsterData.Actrate05))
         {
@@ -1120,7 +1120,7 @@ public class BattleEvent : MonoBehaviour {
                     playerData.SetPoison();
                 }
             }
-            se = isAvoidEnemyAttack ? SoundManager.SE.Avoid : SoundManager.SE.Monster_Poison;
+            se = isAvoidEnemyAttack ? SoundManager.SE.AttackMiss : SoundManager.SE.Monster_Poison;
         }
         else if (isHitPercent(_MonsterData.Actrate04))
         {
@@ -1136,14 +1136,14 @@ public class BattleEvent : MonoBehaviour {
             //モンスター魔法攻撃
             message_1 = "{0}は魔法をとなえた！";
             message_2 = EnemyAttackToPlayer(_MonsterData.Monstermag,_PlayerStatus.MagTotal / 4);
-            se = isAvoidEnemyAttack ? SoundManager.SE.Avoid : SoundManager.SE.MonsterMagic;
+            se = isAvoidEnemyAttack ? SoundManager.SE.AttackMiss : SoundManager.SE.MonsterSpell;
         }
         else if (isHitPercent(_MonsterData.Actrate02))
         {
             //モンスター通常攻撃
             message_1 = "{0}の痛烈な一撃！";
             message_2 = EnemyAttackToPlayer(_MonsterData.Monsteratk,_PlayerStatus.DefTotal / 4);
-            se = isAvoidEnemyAttack ? SoundManager.SE.Avoid : SoundManager.SE.MonsterAttack;
+            se = isAvoidEnemyAttack ? SoundManager.SE.AttackMiss : SoundManager.SE.MonsterAttack;
         }
         else if (isHitPercent(_MonsterData.Actrate01))
         {
@@ -1157,7 +1157,7 @@ public class BattleEvent : MonoBehaviour {
             //モンスター通常攻撃(防御力半減)
             message_1 = "{0}の攻撃！";
             message_2 = EnemyAttackToPlayer(_MonsterData.Monsteratk,_PlayerStatus.DefTotal / 2);
-            se = isAvoidEnemyAttack ? SoundManager.SE.Avoid : SoundManager.SE.MonsterAttack;
+            se = isAvoidEnemyAttack ? SoundManager.SE.AttackMiss : SoundManager.SE.MonsterAttack;
         }
         
         soundManager.PlaySE(se);
@@ -1203,7 +1203,7 @@ public class BattleEvent : MonoBehaviour {
     //BGM再生
     public void SetBGM()
     {
-        SoundManager.BGM bgm = IsBossBattle()? SoundManager.BGM.Boss : SoundManager.BGM.Battle;
+        SoundManager.BGM bgm = IsBossBattle()? SoundManager.BGM.BossBattle : SoundManager.BGM.Battle;
         if (GetBossNumber() == 7) {
             bgm = SoundManager.BGM.LastBossBattle;
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DarkBlood;
 
 public class ClearWindowController : MonoBehaviour
 {

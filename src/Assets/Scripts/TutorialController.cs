@@ -46,13 +46,13 @@ public class TutorialController : MonoBehaviour
     [SerializeField]
     private PlayerData playerData;
     [SerializeField]
-    private Button ItemChangeButton1;
+    private UnityEngine.UI.Button ItemChangeButton1;
     [SerializeField]
-    private Button ItemChangeButton2;
+    private UnityEngine.UI.Button ItemChangeButton2;
     [SerializeField]
-    private Button EquipChangeButton1;
+    private UnityEngine.UI.Button EquipChangeButton1;
     [SerializeField]
-    private Button EquipChangeButton2;
+    private UnityEngine.UI.Button EquipChangeButton2;
 
     [SerializeField]
     private Text ItemWindowMessage;

@@ -386,7 +386,7 @@ public class ShopEvent : MonoBehaviour
   // 購入ボタンの活性状態
   private void EnableButton(bool isEnable)
   {
-    ShopButton_L.GetComponent<Button>().interactable = isEnable;
+    ShopButton_L.GetComponent<UnityEngine.UI.Button>().interactable = isEnable;
     ShopButton_LText.color = isEnable ? colorButtonTextNormal : colorButtonTextDisable;
   }
   

@@ -646,9 +646,7 @@ public class NormalEvent : MonoBehaviour {
         _PlayerStatus.ShowMeter();
 
         if (_TutorialController.IsSwitchToTutorial()) {
-            if (_TutorialController.phase != TutorialController.TutorialPhase.RestorStopWarp) {
                 _TutorialController.InitCommon();
-            }
 
             _TutorialController.Play();
             return;

@@ -35,13 +35,15 @@ public class Purchaser : MonoBehaviour, IStoreListener {
         Stone500,
         // 広告削除
         AdDelete,
+        // 広告削除の復元
+        AdDeleteRestore,
     }
 
     // ストアコントローラー
-    private static IStoreController m_StoreController;
+    private IStoreController m_StoreController;
 
     // 課金プロセスを仲介するプロバイダ
-    private static IExtensionProvider m_StoreExtensionProvider;
+    private IExtensionProvider m_StoreExtensionProvider;
 
     private PlayerData playerData;
 
@@ -138,7 +140,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
         if (!IsInitialized())
         {
             Debug.Log("RestorePurchases FAIL. Not initialized.");
-            this.CallbackResult(Type.None, false, PurchaseFailureReason.Unknown);
+            this.CallbackResult(Type.AdDeleteRestore, false, PurchaseFailureReason.Unknown);
             return;
         }
 
@@ -151,7 +153,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
             var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
             apple.RestoreTransactions(result => {
                 Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
-                this.CallbackResult(Type.None,result, PurchaseFailureReason.Unknown);
+                this.CallbackResult(Type.AdDeleteRestore,result, PurchaseFailureReason.Unknown);
             });
         }
         else

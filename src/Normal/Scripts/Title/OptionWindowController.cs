@@ -47,7 +47,7 @@ public class OptionWindowController : MonoBehaviour
     [SerializeField]
     private InputField inputField;
     [SerializeField]
-    private Button NameEntryButton;
+    private UnityEngine.UI.Button NameEntryButton;
     [SerializeField]
     private Text NameEntryButtonText;
     [SerializeField]
