@@ -46,6 +46,9 @@ namespace UnityStub
             get { foreach (GameObject go in objects.ToArray()) if (InScene(go)) yield return go; }
         }
 
+        /// <summary>The components on an object, for the start to look through.</summary>
+        public static IEnumerable<Component> ComponentsOf(GameObject go) { return go.components.ToArray(); }
+
         /// <summary>Takes an object out of the scene: a prefab that Instantiate copies.</summary>
         public static void AsPrefab(GameObject go) { go.isPrefab = true; }
 
@@ -142,10 +145,18 @@ namespace UnityStub
             Call(mb, "Awake");
         }
 
-        static void AwakeAll()
+        /// <summary>Awake for the components not yet awoken that are active, under root (or anywhere).</summary>
+        static void AwakeAll(GameObject root = null)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (!mb.destroyed && !mb.awoken && Active(mb)) Awake(mb);
+                if (!mb.destroyed && !mb.awoken && Active(mb) && (root == null || IsUnder(mb.gameObject, root))) Awake(mb);
+        }
+
+        static bool IsUnder(GameObject go, GameObject root)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent_)
+                if (t.gameObject == root) return true;
+            return false;
         }
 
         internal static void ActiveChanged(GameObject go, bool active)
@@ -153,7 +164,7 @@ namespace UnityStub
             MarkChanged();
             if (active)
             {
-                if (deferAwake == 0) AwakeAll();
+                if (deferAwake == 0) AwakeAll(go);
             }
             else
             {
@@ -269,7 +280,7 @@ namespace UnityStub
                 copy.transform.SetParent(parent, false);
             }
             finally { deferAwake--; }
-            if (deferAwake == 0) AwakeAll();
+            if (deferAwake == 0) AwakeAll(copy);
             return map[original];
         }
 

@@ -1,0 +1,281 @@
+// The host's part: starts the game at the title, reads one command a line as the player's taps and
+// drags, lets the game run until it waits for the player, and prints the texts that changed.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityStub;
+
+namespace DarkBloodPlay
+{
+    public class Game
+    {
+        readonly TextWriter output;
+        readonly Dictionary<string, string> shown = new Dictionary<string, string>();
+        string shownScene, shownBgm;
+
+        /// <summary>What the scene's InputFields call when the player types (OnValueChanged, OnEndEdit).</summary>
+        internal static readonly Dictionary<InputField, Action[]> InputHandlers = new Dictionary<InputField, Action[]>();
+
+        public Game(TextWriter output, string saveFile)
+        {
+            this.output = output;
+            Engine.Output = output;
+            PreviewLabs.PlayerPrefs.FilePath = saveFile;
+            Scenes.Register();
+        }
+
+        /// <summary>Boots the application: the title scene, as a fresh start of the program.</summary>
+        public string Start(string scene = "TitleScene")
+        {
+            Engine.Reset();
+            InputHandlers.Clear();
+            shown.Clear();
+            shownScene = shownBgm = null;
+            Engine.LoadSceneNow(scene);
+            return Settle();
+        }
+
+        /// <summary>Runs one command; returns what it printed. False from Quit means the player quit.</summary>
+        public string Run(string line)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return string.Empty;
+            string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+            string error = null;
+            switch (words[0])
+            {
+                case "call": error = Call(rest); break;
+                case "click": error = Click(rest); break;
+                case "drag": error = Drag(rest); break;
+                case "type": error = Type(rest); break;
+                case "wait":
+                    float seconds;
+                    if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) error = "wait needs seconds";
+                    else
+                    {
+                        Engine.Wait(seconds);
+                        return Print();
+                    }
+                    break;
+                case "show":
+                    shown.Clear();
+                    shownScene = shownBgm = null;
+                    return Print();
+                default: error = "unknown command: " + words[0]; break;
+            }
+            if (error != null)
+            {
+                output.WriteLine(error);
+                return error;
+            }
+            return Settle();
+        }
+
+        string Settle()
+        {
+            Engine.Settle();
+            return Print();
+        }
+
+        // ------------------------------------------------------------------ commands
+
+        /// <summary>call [object:]Component.Method [args]: what a button's OnClick does.</summary>
+        string Call(string rest)
+        {
+            string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return "call Component.Method [args]";
+            string target = parts[0], objectName = null;
+            int colon = target.IndexOf(':');
+            if (colon >= 0)
+            {
+                objectName = target.Substring(0, colon);
+                target = target.Substring(colon + 1);
+            }
+            int dot = target.LastIndexOf('.');
+            if (dot < 0) return "call Component.Method [args]";
+            string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+            string[] args = parts.Skip(1).ToArray();
+
+            MonoBehaviour component = null;
+            foreach (GameObject go in objectName == null ? Engine.Objects : new[] { FindObject(objectName) })
+            {
+                if (go == null || !go.activeInHierarchy) continue;
+                component = Engine.ComponentsOf(go).OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName);
+                if (component != null) break;
+            }
+            if (component == null) return typeName + " is not on the screen";
+
+            foreach (MethodInfo method in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == methodName))
+            {
+                ParameterInfo[] ps = method.GetParameters();
+                if (args.Length > ps.Length || args.Length < ps.Count(p => !p.IsOptional)) continue;
+                if (ps.Any(p => typeof(Delegate).IsAssignableFrom(p.ParameterType)) && args.Length < ps.Length) continue;
+                object[] values = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++)
+                    values[i] = i < args.Length ? Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture) : ps[i].DefaultValue;
+                Invoke(component, () => method.Invoke(component, values));
+                return null;
+            }
+            return typeName + " has no handler " + methodName + " taking " + args.Length + " argument(s)";
+        }
+
+        /// <summary>click object: a tap on it (its EventTrigger or IPointerClickHandler).</summary>
+        string Click(string name)
+        {
+            GameObject go = FindObject(name);
+            if (go == null || !go.activeInHierarchy) return name + " is not on the screen";
+            List<IPointerClickHandler> handlers = Handlers<IPointerClickHandler>(go);
+            if (handlers.Count == 0) return "nothing happens when " + name + " is tapped";
+            foreach (IPointerClickHandler handler in handlers)
+                Invoke(handler as UnityEngine.Object, () => handler.OnPointerClick(new PointerEventData { position = Position(go) }));
+            return null;
+        }
+
+        /// <summary>drag N up | drag N onto M | drag N back: the cards are card0..card4.</summary>
+        string Drag(string rest)
+        {
+            string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            GameObject card = parts.Length >= 2 ? Card(parts[0]) : null;
+            if (card == null) return "drag N up | drag N onto M | drag N back";
+            Vector2 delta;
+            if (parts[1] == "up") delta = new Vector2(0, ((RectTransform)card.transform).rect.height * 1.5f);
+            else if (parts[1] == "back") delta = new Vector2(0, 1);
+            else if (parts[1] == "onto" && parts.Length == 3 && Card(parts[2]) != null)
+                delta = Position(Card(parts[2])) - Position(card);
+            else return "drag N up | drag N onto M | drag N back";
+
+            PointerEventData data = new PointerEventData { position = Position(card) };
+            Send<IBeginDragHandler>(card, h => h.OnBeginDrag(data));
+            const int steps = 10;
+            for (int i = 0; i < steps; i++)
+            {
+                data.delta = delta / steps;
+                data.position = data.position + data.delta;
+                Send<IDragHandler>(card, h => h.OnDrag(data));
+            }
+            Send<IEndDragHandler>(card, h => h.OnEndDrag(data));
+            return null;
+        }
+
+        /// <summary>type object text: types into an InputField, then ends the edit.</summary>
+        string Type(string rest)
+        {
+            string[] parts = rest.Split(' ', 2);
+            GameObject go = FindObject(parts[0]);
+            InputField field = go != null && go.activeInHierarchy ? go.GetComponent<InputField>() : null;
+            if (field == null) return parts[0] + " is no input field on the screen";
+            field.text = parts.Length > 1 ? parts[1] : string.Empty;
+            if (InputHandlers.TryGetValue(field, out Action[] handlers))
+                foreach (Action handler in handlers) Invoke(field, handler);
+            return null;
+        }
+
+        static GameObject Card(string name)
+        {
+            return FindObject(name.StartsWith("card") ? name : "card" + name);
+        }
+
+        static Vector2 Position(GameObject go)
+        {
+            return ((RectTransform)go.transform).anchoredPosition;
+        }
+
+        static List<T> Handlers<T>(GameObject go)
+        {
+            return Engine.ComponentsOf(go).Where(c => !(c is Behaviour b) || b.enabled).OfType<T>().ToList();
+        }
+
+        static void Send<T>(GameObject go, Action<T> send)
+        {
+            if (!go.activeInHierarchy) return;
+            foreach (T handler in Handlers<T>(go)) Invoke(handler as UnityEngine.Object, () => send(handler));
+        }
+
+        static void Invoke(UnityEngine.Object where, Action action)
+        {
+            try { action(); }
+            catch (Exception e) { Engine.Fail(where, "handler", e is TargetInvocationException t ? t.InnerException : e); }
+        }
+
+        /// <summary>An object by name, or by path from its root ("CanvasUI/ItemWindow/Item1_1").</summary>
+        public static GameObject FindObject(string name)
+        {
+            GameObject inactive = null;
+            foreach (GameObject go in Engine.Objects)
+            {
+                if (go.name != name && Path(go, true) != name) continue;
+                if (go.activeInHierarchy) return go;
+                inactive = inactive ?? go;
+            }
+            return inactive;
+        }
+
+        static string Path(GameObject go, bool withRoot)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+                if (withRoot || t.parent != null) path = t.gameObject.name + "/" + path;
+            return path;
+        }
+
+        // ------------------------------------------------------------------ the screen
+
+        /// <summary>Prints the scene, the music and each visible text that changed since the last print.</summary>
+        string Print()
+        {
+            StringWriter screen = new StringWriter();
+            if (Engine.CurrentScene != shownScene)
+            {
+                shownScene = Engine.CurrentScene;
+                shown.Clear();
+                screen.WriteLine("== " + shownScene + " ==");
+            }
+            string bgm = Bgm();
+            if (bgm != shownBgm)
+            {
+                shownBgm = bgm;
+                screen.WriteLine("♪ " + bgm);
+            }
+            HashSet<string> visible = new HashSet<string>();
+            foreach (GameObject go in Engine.Objects)
+            {
+                Text text = go.GetComponent<Text>();
+                if (text == null || !text.enabled || !go.activeInHierarchy) continue;
+                string value = Plain(text.text);
+                if (value.Length == 0) continue;
+                string path = Path(go, false);
+                visible.Add(path);
+                if (shown.TryGetValue(path, out string before) && before == value) continue;
+                shown[path] = value;
+                screen.WriteLine("[" + path + "] " + value);
+            }
+            foreach (string path in shown.Keys.Where(p => !visible.Contains(p)).ToList()) shown.Remove(path);
+            foreach (string error in Engine.Errors) screen.WriteLine("!! " + error.Split('\n')[0]);
+            Engine.Errors.Clear();
+            string printed = screen.ToString();
+            output.Write(printed);
+            return printed;
+        }
+
+        static string Plain(string text)
+        {
+            text = Regex.Replace(text, "</?color[^>]*>", string.Empty);
+            return Regex.Replace(text.Trim(), @"\s*\n\s*", " / ");
+        }
+
+        static string Bgm()
+        {
+            SoundManager sound = SoundManager.GetInstance();
+            if (sound == null) return "(no sound)";
+            AudioSource source = (AudioSource)Build.Get(sound, "audioSourceBGM");
+            return source.isPlaying && source.clip != null ? "BGM " + source.clip.name : "BGM stopped";
+        }
+    }
+}
