@@ -18,7 +18,10 @@ namespace DarkBloodPlay
     {
         readonly TextWriter output;
         readonly Dictionary<string, string> shown = new Dictionary<string, string>();
-        string shownScene, shownBgm;
+        readonly Dictionary<GameObject, (string value, float since)> seen = new Dictionary<GameObject, (string, float)>();
+        readonly StringWriter screen = new StringWriter();
+        string shownBgm;
+        int shownScene;
 
         /// <summary>What the scene's InputFields call when the player types (OnValueChanged, OnEndEdit).</summary>
         internal static readonly Dictionary<InputField, Action[]> InputHandlers = new Dictionary<InputField, Action[]>();
@@ -37,7 +40,9 @@ namespace DarkBloodPlay
             Engine.Reset();
             InputHandlers.Clear();
             shown.Clear();
-            shownScene = shownBgm = null;
+            seen.Clear();
+            shownScene = 0;
+            shownBgm = null;
             Engine.LoadSceneNow(scene);
             return Settle();
         }
@@ -60,13 +65,14 @@ namespace DarkBloodPlay
                     if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) error = "wait needs seconds";
                     else
                     {
-                        Engine.Wait(seconds);
+                        Engine.Wait(seconds, () => Sample());
                         return Print();
                     }
                     break;
                 case "show":
                     shown.Clear();
-                    shownScene = shownBgm = null;
+                    shownScene = 0;
+                    shownBgm = null;
                     return Print();
                 default: error = "unknown command: " + words[0]; break;
             }
@@ -80,7 +86,7 @@ namespace DarkBloodPlay
 
         string Settle()
         {
-            Engine.Settle();
+            Engine.Settle(() => Sample());
             return Print();
         }
 
@@ -227,15 +233,18 @@ namespace DarkBloodPlay
 
         // ------------------------------------------------------------------ the screen
 
-        /// <summary>Prints the scene, the music and each visible text that changed since the last print.</summary>
-        string Print()
+        /// <summary>
+        /// After each frame: the scene, the music, and each thing on the screen that stood there for a moment
+        /// and differs from what was printed for it, in the order they came.
+        /// </summary>
+        void Sample(bool final = false)
         {
-            StringWriter screen = new StringWriter();
-            if (Engine.CurrentScene != shownScene)
+            if (Engine.SceneLoads != shownScene)
             {
-                shownScene = Engine.CurrentScene;
+                shownScene = Engine.SceneLoads;
                 shown.Clear();
-                screen.WriteLine("== " + shownScene + " ==");
+                seen.Clear();
+                screen.WriteLine("== " + Engine.CurrentScene + " ==");
             }
             string bgm = Bgm();
             if (bgm != shownBgm)
@@ -246,22 +255,53 @@ namespace DarkBloodPlay
             HashSet<string> visible = new HashSet<string>();
             foreach (GameObject go in Engine.Objects)
             {
-                Text text = go.GetComponent<Text>();
-                if (text == null || !text.enabled || !go.activeInHierarchy) continue;
-                string value = Plain(text.text);
-                if (value.Length == 0) continue;
+                string value = go.activeInHierarchy ? Shows(go) : null;
+                if (string.IsNullOrEmpty(value)) continue;
                 string path = Path(go, false);
                 visible.Add(path);
+                if (!seen.TryGetValue(go, out (string value, float since) was) || was.value != value)
+                    seen[go] = was = (value, Engine.Time);
+                if (!final && Engine.Time - was.since < MomentSeconds) continue;
                 if (shown.TryGetValue(path, out string before) && before == value) continue;
                 shown[path] = value;
                 screen.WriteLine("[" + path + "] " + value);
             }
             foreach (string path in shown.Keys.Where(p => !visible.Contains(p)).ToList()) shown.Remove(path);
+            foreach (GameObject go in seen.Keys.Where(g => !g.activeInHierarchy || !visible.Contains(Path(g, false))).ToList()) seen.Remove(go);
             foreach (string error in Engine.Errors) screen.WriteLine("!! " + error.Split('\n')[0]);
             Engine.Errors.Clear();
+        }
+
+        /// <summary>Prints what the command showed.</summary>
+        string Print()
+        {
+            Sample(true);
             string printed = screen.ToString();
+            screen.GetStringBuilder().Clear();
             output.Write(printed);
             return printed;
+        }
+
+        /// <summary>A value shorter on the screen than this was only a step of an effect.</summary>
+        const float MomentSeconds = 0.1f;
+
+        /// <summary>What an object shows: its text, or the card, item or gear pictured on it.</summary>
+        static string Shows(GameObject go)
+        {
+            Text text = go.GetComponent<Text>();
+            if (text != null) return text.enabled ? Plain(text.text) : null;
+            Image image = go.GetComponent<Image>();
+            if (image == null || !image.enabled) return null;
+            CardStatus card = go.GetComponent<CardStatus>();
+            if (card != null) return card.CardID == 0 ? "(空)" : card.CardName;
+            ItemSelect item = go.GetComponent<ItemSelect>();
+            if (item != null && item.ItemId > 0)
+            {
+                ItemStatus items = Engine.Objects.Select(o => o.GetComponent<ItemStatus>()).FirstOrDefault(c => c != null);
+                return items.GetItemData(item.ItemId).ItemName;
+            }
+            EquipSelect equip = go.GetComponent<EquipSelect>();
+            return equip != null && equip.ItemInfo != null ? equip.ItemInfo.Name : null;
         }
 
         static string Plain(string text)

@@ -33,6 +33,8 @@ namespace UnityStub
         public static int FrameCount { get; private set; }
         public static float LastChange { get; private set; }
         public static string CurrentScene { get; private set; }
+        public static int SceneLoads { get; private set; }
+
         public static readonly List<string> Errors = new List<string>();
         public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static TextWriter Output = Console.Out;
@@ -102,18 +104,26 @@ namespace UnityStub
             ProcessSceneLoad();
         }
 
-        public static void Wait(float seconds)
+        public static void Wait(float seconds, Action afterFrame = null)
         {
             float end = Time + seconds;
-            while (Time < end - Step / 2) Frame();
+            while (Time < end - Step / 2)
+            {
+                Frame();
+                afterFrame?.Invoke();
+            }
         }
 
         /// <summary>Runs frames until the game waits for the player: nothing visible changed for a while.</summary>
-        public static void Settle()
+        public static void Settle(Action afterFrame = null)
         {
             float start = Time;
             LastChange = Time;
-            while (Time - LastChange < QuietSeconds && Time - start < MaxSettleSeconds) Frame();
+            while (Time - LastChange < QuietSeconds && Time - start < MaxSettleSeconds)
+            {
+                Frame();
+                afterFrame?.Invoke();
+            }
         }
 
         // ---------------------------------------------------------------- objects
@@ -258,6 +268,7 @@ namespace UnityStub
             if (!sceneBuilders.TryGetValue(name, out Action build))
                 throw new InvalidOperationException("No builder for scene " + name);
             CurrentScene = name;
+            SceneLoads++;
             deferAwake++;
             try { build(); }
             finally { deferAwake--; }
