@@ -108,6 +108,8 @@ namespace DarkBloodPlay
             if (dot < 0) return "call Component.Method [args]";
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             string[] args = parts.Skip(1).ToArray();
+            if (Buttons.OnClick.TryGetValue(typeName + "." + methodName, out string[] buttons) && !buttons.Any(Tappable))
+                return "no button for " + typeName + "." + methodName + " can be tapped now";
 
             MonoBehaviour component = null;
             foreach (GameObject go in objectName == null ? Engine.Objects : new[] { FindObject(objectName) })
@@ -181,6 +183,13 @@ namespace DarkBloodPlay
             if (InputHandlers.TryGetValue(field, out Action[] handlers))
                 foreach (Action handler in handlers) Invoke(field, handler);
             return null;
+        }
+
+        /// <summary>Shown, and not a disabled button.</summary>
+        static bool Tappable(string name)
+        {
+            return Engine.Objects.Any(go => go.name == name && go.activeInHierarchy
+                && (go.GetComponent<UnityEngine.UI.Button>() == null || go.GetComponent<UnityEngine.UI.Button>().interactable));
         }
 
         static GameObject Card(string name)

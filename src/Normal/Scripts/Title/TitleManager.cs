@@ -26,6 +26,7 @@ public class TitleManager : MonoBehaviour
         if (PlayerData.IsFirstBoot())
         {
             PlayerData.SetFirstBooted();
+            PreviewLabs.PlayerPrefs.Save();
             StoryManager.IsFirstPlay = true;
             sceneFadeManager.MoveScene(sceneStory);
         }

@@ -1,0 +1,77 @@
+// The scene's OnClick wiring: which on-screen button calls each handler. A handler can be called only
+// while one of its buttons is shown and interactable, as a tap reaches only what the player sees.
+// Handlers not listed here sit on the window (or object) that shows them.
+using System.Collections.Generic;
+
+namespace DarkBloodPlay
+{
+    static class Buttons
+    {
+        public static readonly Dictionary<string, string[]> OnClick = new Dictionary<string, string[]>
+        {
+            ["TitleManager.OnClickStart"] = new[] { "StartButton" },
+            ["StoryManager.OnClickForSkip"] = new[] { "PanelForSkip" },
+            ["StoryManager.OnClickCredits"] = new[] { "CreditsButton" },
+            ["EndingWindowController.OnClick"] = new[] { "CreditsButton" },
+            ["NormalEvent.AdvanceEvent"] = new[] { "NormalButton_L" },
+            ["WarpWindowController.WarpMode"] = new[] { "NormalButton_R" },
+            ["BattleEvent.SkillMode"] = new[] { "BattleButton_L" },
+            ["BattleEvent.EscapeMode"] = new[] { "BattleButton_R" },
+            ["BattleEvent.OnClickNextMessage"] = new[] { "ButtonNextMessage" },
+            ["BattleEvent.OnCkickUseSkill"] = new[] { "SkillUseButton" },
+            ["RandomEvent.RandomEvent_L"] = new[] { "RandomButton_L" },
+            ["RandomEvent.RandomEvent_R"] = new[] { "RandomButton_R" },
+            ["TresureEvent.TresureInspectClick"] = new[] { "TresureButton_L" },
+            ["TresureEvent.TresureIgnore"] = new[] { "TresureButton_R", "CancelButton" },
+            ["TresureEvent.TresureEventButton_L"] = new[] { "TrapButton_L" },
+            ["TresureEvent.TresureEventButton_R"] = new[] { "TrapButton_R" },
+            ["TresureEvent.TreasureGet"] = new[] { "ItemGetButton" },
+            ["ShopEvent.ShopMode"] = new[] { "ShopButton_L" },
+            ["ShopEvent.IgnoreMode"] = new[] { "ShopButton_R" },
+            ["ShopEvent.OnClickSellItem"] = new[] { "ShopWindow" },
+            ["Button.ItemButtonClick"] = new[] { "ItemButton" },
+            ["Button.StatusButtonClick"] = new[] { "StatusButton" },
+            ["Button.ChangeWindowButton1Click"] = new[] { "ItemChangeButton1", "EquipChangeButton1" },
+            ["Button.ChangeWindowButton2Click"] = new[] { "ItemChangeButton2", "EquipChangeButton2" },
+            ["Button.DeleteItemConfirmButton"] = new[] { "ItemConfirmButton_L", "ItemConfirmButton_R" },
+            ["Button.DeleteEquipConfirmButton"] = new[] { "EquipConfirmButton_L", "EquipConfirmButton_R" },
+            ["ItemWindowController.UseItem"] = new[] { "ItemUseButton" },
+            ["ItemWindowController.OnClickDropButton"] = new[] { "DisposeButton" },
+            ["ItemWindowController.DropItem"] = new[] { "ItemConfirmButton_L" },
+            ["ItemWindowController.CancelDropItem"] = new[] { "ItemConfirmButton_R" },
+            ["EquipWindowController.OnClickEquip"] = new[] { "EquipButton" },
+            ["EquipWindowController.OnClickDropButton"] = new[] { "EquipDisposeButton" },
+            ["EquipWindowController.DropItem"] = new[] { "EquipConfirmButton_L" },
+            ["EquipWindowController.CancelDropItem"] = new[] { "EquipConfirmButton_R" },
+            ["PlayerData.ChengeGrowthTypeToNext"] = new[] { "GrowTypeButton" },
+            ["BadStatusHelpController.ShowHelp"] = new[] { "Hud" },
+            ["BadStatusHelpController.HideHelp"] = new[] { "BadStatusHelp" },
+            ["WarpWindowController.OnClickWarp"] = new[] { "WarpButton" },
+            ["StoneAddController.StoneAddMode"] = new[] { "WarpWindow", "BuyStone" },
+            ["StoneAddController.OnClickBuyItem"] = new[] { "StoneAddWindow" },
+            ["StoneAddController.OnClickWatchAdMovie"] = new[] { "StoneAddWindow" },
+            ["StoneAddController.OnClickBuy"] = new[] { "StoneAddButton" },
+            ["StoneAddController.OnClickClose"] = new[] { "StoneCancelButton" },
+            ["OptionWindowController.OnClickOption"] = new[] { "OptionButton" },
+            ["OptionWindowController.OnClickBgm"] = new[] { "OptionWindow" },
+            ["OptionWindowController.OnClickFont"] = new[] { "OptionWindow" },
+            ["OptionWindowController.OnClickRanking"] = new[] { "OptionWindow" },
+            ["OptionWindowController.OnClickBackTitle"] = new[] { "OptionWindow" },
+            ["OptionWindowController.OnClickAdDelete"] = new[] { "AdDelete" },
+            ["OptionWindowController.OnClickRestoreAdDelete"] = new[] { "RestoreAdDelete" },
+            ["OptionWindowController.OnClickDataResetAll"] = new[] { "OptionWindow" },
+            ["OptionWindowController.OnClickDialogButtonL"] = new[] { "DialogWindow" },
+            ["OptionWindowController.OnClickDialogButtonR"] = new[] { "DialogWindow" },
+            ["OptionWindowController.OnClickNameChange"] = new[] { "OptionWindow" },
+            ["OptionWindowController.OnCkickNameEntryOk"] = new[] { "NameEntryButton" },
+            ["OptionWindowController.OnClickTutorial"] = new[] { "OptionWindow" },
+            ["GameOverWindowController.OnClickRebirth"] = new[] { "GameOverWindow" },
+            ["GameOverWindowController.OnClickRestartNoMinusGold"] = new[] { "GameOverWindow" },
+            ["GameOverWindowController.OnClickRestart"] = new[] { "GameOverWindow" },
+            ["GameOverWindowController.OnClickBackTitle"] = new[] { "GameOverWindow" },
+            ["ClearWindowController.OnClickButtonL"] = new[] { "ClearWindow" },
+            ["ClearWindowController.OnClickButtonR"] = new[] { "ClearWindow" },
+            ["ClearWindowController.OnClickBackTitle"] = new[] { "ClearWindow" },
+        };
+    }
+}

@@ -1,0 +1,28 @@
+using Xunit;
+
+namespace DarkBloodTests
+{
+    public class TitleTests
+    {
+        [Fact]
+        public void NewSaveGoesThroughTheStoryIntoTheTutorialAndAStartAgainReturnsToGameScene()
+        {
+            using Session s = new Session();
+            Assert.Contains("[StartButton/StartButtonText] タップしてスタート", s.Boot());
+            string story = s.Run("call TitleManager.OnClickStart");
+            Assert.Contains("== StoryScene ==", story);
+            Assert.Contains("[Story1/StoryText] 遥か昔", story);
+            s.Run("call StoryManager.OnClickForSkip");
+            s.Run("call StoryManager.OnClickForSkip");
+            string game = s.Run("call StoryManager.OnClickForSkip");
+            Assert.Contains("== GameScene ==", game);
+            Assert.Contains("[MainWindow/MainText] 闇騎士 / 「暗黒の血をひく者よ」", game);
+
+            s.Boot();
+            string again = s.Run("call TitleManager.OnClickStart");
+            Assert.DoesNotContain("StoryScene", again);
+            Assert.Contains("== GameScene ==", again);
+            Assert.Contains("闇騎士 / 「暗黒の血をひく者よ」", again);
+        }
+    }
+}
