@@ -63,6 +63,21 @@ namespace DarkBloodTests
             return printed;
         }
 
+        /// <summary>One step forward; whatever happens on it is ignored or fled, until 進む shows again.</summary>
+        public string Step()
+        {
+            string printed = Run("call NormalEvent.AdvanceEvent");
+            for (int i = 0; i < 20 && !Shown("NormalButton_L"); i++)
+            {
+                if (Shown("RandomButton_R")) printed += Run("call RandomEvent.RandomEvent_R");
+                else if (Shown("TresureButton_R")) printed += Run("call TresureEvent.TresureIgnore");
+                else if (Shown("ShopButton_R")) printed += Run("call ShopEvent.IgnoreMode");
+                else if (Shown("BattleButton_R")) printed += Run("call BattleEvent.EscapeMode");
+                else break;
+            }
+            return printed;
+        }
+
         /// <summary>Runs a command that the screen must refuse.</summary>
         public string Refused(string command)
         {

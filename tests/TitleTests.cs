@@ -24,5 +24,24 @@ namespace DarkBloodTests
             Assert.Contains("== GameScene ==", again);
             Assert.Contains("闇騎士 / 「暗黒の血をひく者よ」", again);
         }
+    
+
+        [Fact]
+        public void ALaterStartRestoresTheBattleInProgress()
+        {
+            using Session s = new Session(2);
+            s.Continue();
+            while (!Session.Shown("BattleButton_R")) s.Run("call NormalEvent.AdvanceEvent");
+            string monster = Session.Find<BattleEvent>()._MonsterData.MonsterName;
+            int hp = Session.Find<BattleEvent>()._MonsterData.Monsterhp;
+
+            s.Boot();
+            string again = s.Run("call TitleManager.OnClickStart");
+            Assert.Contains(monster + "が現れた！", again);
+            Assert.Contains("♪ BGM BgmBattle", again);
+            Assert.True(Session.Find<BattleEvent>().IsInBattle);
+            Assert.Equal(hp, Session.Find<BattleEvent>()._MonsterData.Monsterhp);
+            Assert.Contains("逃げる", Session.Text("BattleButton_RText"));
+        }
     }
 }
