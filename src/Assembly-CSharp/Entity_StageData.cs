@@ -1,20 +1,8 @@
-using System.Collections.Generic;
-using UnityEngine;
-
 /// <summary>
 /// ステージデータ（Excelから取り込んだデータアセット）
 /// </summary>
-public class Entity_StageData : ScriptableObject
+public class Entity_StageData : ExcelData<Entity_StageData.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name = string.Empty;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{
