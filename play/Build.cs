@@ -1,6 +1,7 @@
 // Helpers for the scene builders: plain UI objects, and the references that a Unity scene would hold.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -101,7 +102,8 @@ namespace DarkBloodPlay
         /// <summary>Makes plain UI objects under parent for the unset Text, Image, button and GameObject fields of a component.</summary>
         public static void Fill(Component c, GameObject parent)
         {
-            foreach (FieldInfo f in SceneFields(c.GetType()))
+            // the objects first, so that a button's label field (its name + "Text") becomes the button's child
+            foreach (FieldInfo f in SceneFields(c.GetType()).OrderBy(f => f.FieldType != typeof(GameObject)))
             {
                 if (f.GetValue(c) != null) continue;
                 Type type = f.FieldType;

@@ -110,6 +110,8 @@ namespace DarkBloodPlay
             string[] args = parts.Skip(1).ToArray();
             if (Buttons.OnClick.TryGetValue(typeName + "." + methodName, out string[] buttons) && !buttons.Any(Tappable))
                 return "no button for " + typeName + "." + methodName + " can be tapped now";
+            UnityEngine.UI.Button named = objectName == null ? null : FindObject(objectName)?.GetComponent<UnityEngine.UI.Button>();
+            if (named != null && !named.interactable) return "no button for " + typeName + "." + methodName + " can be tapped now";
 
             MonoBehaviour component = null;
             foreach (GameObject go in objectName == null ? Engine.Objects : new[] { FindObject(objectName) })
