@@ -214,6 +214,7 @@ namespace DarkBloodPlay
             Fill(battle, battleArea);
             Fill(status, statusWindow);
             Fill(tresure, eventArea);
+            Set(random, ("Gold", tresure.Gold));   // one gold image in the event area, which TresureEvent hides
             Fill(shop, shopWindow);
             Fill(random, eventArea);
             Fill(button, commands);
