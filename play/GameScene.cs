@@ -96,6 +96,7 @@ namespace DarkBloodPlay
                 Set(warp, (string.Format("Stage{0:00}", s), Txt(string.Format("Stage{0:00}", s), StageButton(stageList, s, "", warp))));
                 if (s <= 6) Txt(string.Format("Stage_{0:00}name", s), stageList);
                 if (s <= 8) Set(warp, (string.Format("Stage{0:00}half", s), Txt(string.Format("Stage{0:00}half", s), StageButton(stageList, s, "half", warp), "中間地点")));
+                if (s == 7 || s == 8) Game.FindObject(string.Format("Stage{0:00}halfButton", s)).SetActive(false); // WarpMode sets up half way for 1-6 only
             }
 
             GameObject lockScreen = Obj("LockScreen", ui, false);

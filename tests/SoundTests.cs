@@ -1,0 +1,69 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace DarkBloodTests
+{
+    public class SoundTests
+    {
+        static AudioSource Source(string field)
+        {
+            return (AudioSource)typeof(SoundManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SoundManager.GetInstance());
+        }
+
+        static string Se() { return Source("audioSourceSE").clip.name; }
+        static string Start(Session s, int stage = 1, int meter = 0)
+        {
+            return s.Continue(("PlayerData.PlayerHp", 25), ("PlayerData.PlayerMaxHp", 25), ("PlayerData.StageNumber", stage), ("PlayerData.MeterCount", meter));
+        }
+
+        [Fact]
+        public void TheMusicFollowsTheStoryTheDungeonAndABattle()
+        {
+            using Session s = new Session(2);   // seed 2: the first step meets a monster
+            s.Boot();
+            Assert.Contains("== StoryScene ==", s.Run("call TitleManager.OnClickStart"));
+            Assert.Equal("BgmTitle", Source("audioSourceBGM").clip.name);
+            Assert.True(Source("audioSourceBGM").isPlaying);
+
+            Assert.Contains("♪ BGM BgmDungeon", Start(s));
+            Assert.Contains("♪ BGM BgmBattle", s.Run("call NormalEvent.AdvanceEvent"));
+            string fled = "";
+            while (!Session.Shown("NormalButton_L")) fled += s.Run("call BattleEvent.EscapeMode");
+            Assert.Contains("♪ BGM BgmDungeon", fled);
+        }
+
+        [Fact]
+        public void BossesHaveTheirOwnMusicAndTheLastBossItsOwn()
+        {
+            using (Session s = new Session())
+            {
+                Start(s, 1, 190);
+                Assert.Contains("♪ BGM BgmBossBattle", s.Run("call NormalEvent.AdvanceEvent"));
+            }
+            using (Session s = new Session())   // past the second boss of stage 6 the last one comes by itself
+                Assert.Contains("♪ BGM BgmLastBossBattle", Start(s, 6, 420));
+        }
+
+        [Fact]
+        public void ActionsPlayTheirSoundsAndTheVolumeIsKept()
+        {
+            using Session s = new Session(2);
+            Start(s);
+            s.Run("call OptionWindowController.OnClickOption");
+            Assert.Equal("ButtonPush", Se());
+            s.Run("call OptionWindowController.OnClickBgm 1");
+            Assert.Equal((1f / 3, 1f / 3), (Source("audioSourceSE").volume, Source("audioSourceBGM").volume));
+            s.Run("call OptionWindowController.OnClickOption");
+            s.Run("call NormalEvent.AdvanceEvent");
+            Assert.Equal("FootStep", Se());
+            s.Run("drag " + Enumerable.Range(0, 5).First(i => Session.Find<CardManager>().GetCardStatus(i).CardName.StartsWith("打撃")) + " up");
+            Assert.Equal("Blow", Se());
+
+            s.Boot();
+            Assert.Equal(1, SoundManager.GetInstance().Volume);
+            Assert.Equal(1f / 3, Source("audioSourceBGM").volume);
+        }
+    }
+}
