@@ -170,6 +170,9 @@ namespace DarkBloodPlay
                 ("BattleButton_L", battleL), ("BattleButton_R", battleR),
                 ("BattleButton_LText", battleL.GetComponentInChildren<Text>()), ("BattleButton_RText", battleR.GetComponentInChildren<Text>()),
                 ("SkillMainText", Txt("SkillMainText", skillWindow)));
+            GameObject skillUse = Btn("SkillUseButton", skillWindow), skillCancel = Btn("SkillCancelButton", skillWindow);
+            Set(battle, ("SkillMessageWindow", Obj("SkillMessageWindow", skillWindow)), ("SkillUseButton", skillUse), ("SkillCancelButton", skillCancel),
+                ("SkillUseButtonText", skillUse.GetComponentInChildren<Text>()), ("SkillCancelButtonText", skillCancel.GetComponentInChildren<Text>()));
             GameObject next = Btn("ButtonNextMessage", commands, "textButtonNextMessage");
             next.SetActive(false);
             Set(battle, ("ButtonNextMessage", next), ("textButtonNextMessage", next.GetComponentInChildren<Text>()));
@@ -181,7 +184,9 @@ namespace DarkBloodPlay
                 Set(status, (icon, Img(icon, hud).gameObject));
             Set(tresure, ("ToutchCancelPanel", toutchCancel), ("Item", item), ("Equip", equip), ("TresureButton_L", tresureL), ("TresureButton_R", tresureR),
                 ("TresureButton_LText", tresureL.GetComponentInChildren<Text>()), ("TresureButton_RText", tresureR.GetComponentInChildren<Text>()));
-            Set(shop, ("ShopWindow", shopWindow), ("textItemDescription", Txt("ShopText", shopWindow)), ("cursorObject", Img("ShopCursor", shopWindow, false).gameObject));
+            GameObject shopL = Btn("ShopButton_L", commands), shopR = Btn("ShopButton_R", commands);
+            Set(shop, ("ShopWindow", shopWindow), ("textItemDescription", Txt("ShopText", shopWindow)), ("cursorObject", Img("ShopCursor", shopWindow, false).gameObject),
+                ("ShopButton_L", shopL), ("ShopButton_R", shopR), ("ShopButton_LText", shopL.GetComponentInChildren<Text>()), ("ShopButton_RText", shopR.GetComponentInChildren<Text>()));
             Set(random, ("RandomButton_L", randomL), ("RandomButton_R", randomR),
                 ("RandomButton_LText", randomL.GetComponentInChildren<Text>()), ("RandomButton_RText", randomR.GetComponentInChildren<Text>()));
             Set(button, ("MainText", mainText), ("NormalButton_L", normalL), ("NormalButton_R", normalR), ("RandomButton_L", randomL), ("RandomButton_R", randomR),
@@ -230,7 +235,7 @@ namespace DarkBloodPlay
             foreach (string shown in new[] { "ButtonScreen", "OptionButtonScreen", "ToutchCancelPanel", "CardLock", "ItemLock", "StatusLock",
                 "AdvanceLock", "WarpLock", "OptionLock", "DeadMan01", "DeadMan02", "DeadMan03", "TreasureChest", "TreasureChestOpen",
                 "TreasureChestBomb", "CrystalTreasureChest", "CrystalTreasureChestOpen", "TrapMon", "Gold", "Stone", "FloorTrap",
-                "Devilstatue", "Godstatue", "Cemetary", "Blacksmith", "MonsterMask" })
+                "Devilstatue", "Godstatue", "Cemetary", "Blacksmith", "MonsterMask", "CancelButton" })
                 foreach (GameObject go in Engine.Objects)
                     if (go.name == shown) go.SetActive(false);
         }

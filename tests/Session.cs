@@ -29,6 +29,7 @@ namespace DarkBloodTests
         /// <summary>Starts the program, as the player does.</summary>
         public string Boot()
         {
+            StoryManager.IsFirstPlay = false;   // a new process: the game's statics start over
             return Keep(game.Start());
         }
 
