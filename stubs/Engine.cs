@@ -17,7 +17,7 @@ namespace UnityStub
         /// <summary>Game seconds a frame.</summary>
         public const float Step = 1f / 60f;
         /// <summary>Game seconds without a visible change after which the game is taken to wait for the player.</summary>
-        public const float QuietSeconds = 5f;
+        public const float QuietSeconds = 8f;
         const float MaxSettleSeconds = 600f;
 
         static readonly List<GameObject> objects = new List<GameObject>();

@@ -23,7 +23,7 @@ namespace DarkBloodTests
             string fade = s.Continue(("PlayerData.StageNumber", 6), ("PlayerData.MeterCount", 400),
                 ("PlayerData.PlayerHp", 5000), ("PlayerData.PlayerMaxHp", 5000), ("PlayerData.PlayerAtk", 5000));
             Assert.Contains("♪ BGM stopped", fade); // the boss fade: the music fades out, the screen goes black and back
-            Assert.Contains("魔王シーク / 「不死の者よ。待っていたぞ！」", s.Run("wait 8"));
+            Assert.Contains("魔王シーク / 「不死の者よ。待っていたぞ！」", fade);
             for (int i = 0; i < 60 && Session.Find<BattleEvent>() != null; i++)
             {
                 if (Session.Shown("ButtonNextMessage")) s.Run("call BattleEvent.OnClickNextMessage");

@@ -12,7 +12,7 @@ namespace DarkBloodTests
             string story = s.Run("call TitleManager.OnClickStart");
             Assert.Contains("== StoryScene ==", story);
             Assert.Contains("[Story1/StoryText] 遥か昔", story);
-            s.Run("call StoryManager.OnClickForSkip");
+            Assert.Contains("[Story2/StoryText] それから数百年―― / 冒険者は暗い洞窟の底で目を覚ました。", s.Run("call StoryManager.OnClickForSkip"));
             s.Run("call StoryManager.OnClickForSkip");
             string game = s.Run("call StoryManager.OnClickForSkip");
             Assert.Contains("== GameScene ==", game);
