@@ -103,15 +103,15 @@ namespace DarkBloodPlay
         public static void Fill(Component c, GameObject parent)
         {
             // the objects first, so that a button's label field (its name + "Text") becomes the button's child
-            foreach (FieldInfo f in SceneFields(c.GetType()).OrderBy(f => f.FieldType != typeof(GameObject)))
+            List<FieldInfo> fields = SceneFields(c.GetType()).OrderBy(f => f.FieldType != typeof(GameObject)).ToList();
+            foreach (FieldInfo f in fields)
             {
                 if (f.GetValue(c) != null) continue;
                 Type type = f.FieldType;
                 object value = null;
                 if (type == typeof(GameObject))
                 {
-                    FieldInfo label = Array.Find(new List<FieldInfo>(SceneFields(c.GetType())).ToArray(),
-                        l => l.Name == f.Name + "Text" && l.FieldType == typeof(Text) && l.GetValue(c) == null);
+                    FieldInfo label = fields.Find(l => l.Name == f.Name + "Text" && l.FieldType == typeof(Text) && l.GetValue(c) == null);
                     GameObject go = Img(f.Name, parent).gameObject;
                     if (f.Name.Contains("Button")) go.AddComponent<UIButton>();
                     if (label != null) label.SetValue(c, Txt(label.Name, go));

@@ -22,6 +22,7 @@ namespace DarkBloodPlay
         readonly StringWriter screen = new StringWriter();
         string shownBgm;
         int shownScene;
+        ItemStatus itemStatus;  // the scene's item table, for naming the bag and shop slots
 
         /// <summary>What the scene's InputFields call when the player types (OnValueChanged, OnEndEdit).</summary>
         internal static readonly Dictionary<InputField, Action[]> InputHandlers = new Dictionary<InputField, Action[]>();
@@ -110,11 +111,11 @@ namespace DarkBloodPlay
             string[] args = parts.Skip(1).ToArray();
             if (Buttons.OnClick.TryGetValue(typeName + "." + methodName, out string[] buttons) && !buttons.Any(Tappable))
                 return "no button for " + typeName + "." + methodName + " can be tapped now";
-            UnityEngine.UI.Button named = objectName == null ? null : FindObject(objectName)?.GetComponent<UnityEngine.UI.Button>();
-            if (named != null && !named.interactable) return "no button for " + typeName + "." + methodName + " can be tapped now";
+            GameObject named = objectName == null ? null : FindObject(objectName);
+            if (named != null && !Interactable(named)) return "no button for " + typeName + "." + methodName + " can be tapped now";
 
             MonoBehaviour component = null;
-            foreach (GameObject go in objectName == null ? Engine.Objects : new[] { FindObject(objectName) })
+            foreach (GameObject go in objectName == null ? Engine.Objects : new[] { named })
             {
                 if (go == null || !go.activeInHierarchy) continue;
                 component = Engine.ComponentsOf(go).OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName);
@@ -190,8 +191,14 @@ namespace DarkBloodPlay
         /// <summary>Shown, and not a disabled button.</summary>
         static bool Tappable(string name)
         {
-            return Engine.Objects.Any(go => go.name == name && go.activeInHierarchy
-                && (go.GetComponent<UnityEngine.UI.Button>() == null || go.GetComponent<UnityEngine.UI.Button>().interactable));
+            return Engine.Objects.Any(go => go.name == name && go.activeInHierarchy && Interactable(go));
+        }
+
+        /// <summary>Not a disabled button.</summary>
+        static bool Interactable(GameObject go)
+        {
+            UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
+            return button == null || button.interactable;
         }
 
         static GameObject Card(string name)
@@ -255,6 +262,7 @@ namespace DarkBloodPlay
                 shownScene = Engine.SceneLoads;
                 shown.Clear();
                 seen.Clear();
+                itemStatus = null;
                 screen.WriteLine("== " + Engine.CurrentScene + " ==");
             }
             string bgm = Bgm();
@@ -297,7 +305,7 @@ namespace DarkBloodPlay
         const float MomentSeconds = 0.1f;
 
         /// <summary>What an object shows: its text, or the card, item or gear pictured on it.</summary>
-        static string Shows(GameObject go)
+        string Shows(GameObject go)
         {
             Text text = go.GetComponent<Text>();
             if (text != null) return text.enabled ? Plain(text.text) : null;
@@ -308,8 +316,8 @@ namespace DarkBloodPlay
             ItemSelect item = go.GetComponent<ItemSelect>();
             if (item != null && item.ItemId > 0)
             {
-                ItemStatus items = Engine.Objects.Select(o => o.GetComponent<ItemStatus>()).FirstOrDefault(c => c != null);
-                return items.GetItemData(item.ItemId).ItemName;
+                itemStatus = itemStatus ?? Engine.Objects.Select(o => o.GetComponent<ItemStatus>()).First(c => c != null);
+                return itemStatus.GetItemData(item.ItemId).ItemName;
             }
             EquipSelect equip = go.GetComponent<EquipSelect>();
             return equip != null && equip.ItemInfo != null ? equip.ItemInfo.Name : null;
