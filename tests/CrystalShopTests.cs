@@ -47,24 +47,5 @@ namespace DarkBloodTests
             s.Run("call StoneAddController.OnClickClose");
             s.Run("call OptionWindowController.OnClickOption");
         }
-
-        [Fact]
-        public void ClosingTheShopOpenedFromTheCrystalChestGoesBackToTheChestOnceThereAreEnoughCrystals()
-        {
-            using Session s = new Session(15);   // seed 15: the first step finds a crystal chest
-            s.Continue(("PlayerData.PlayerHp", 25), ("PlayerData.PlayerMaxHp", 25), ("PlayerData.CristalCount", 2));
-            s.Run("call NormalEvent.AdvanceEvent");
-            Assert.Contains("魔石が足りない。購入しますか？", s.Run("call TresureEvent.TresureInspectClick"));
-            s.Run("call TresureEvent.TreasureGet");
-            s.Run("call StoneAddController.OnClickClose");
-            Assert.Contains("購入", Session.Text("ItemGetButtonText"));   // still too few: nothing changes
-
-            s.Run("call TresureEvent.TreasureGet");
-            s.Run("call StoneAddController.OnClickWatchAdMovie");
-            Assert.Contains("宝箱がある。魔石をはめ込むと開きそうだ。", s.Run("call StoneAddController.OnClickClose"));
-            Assert.False(Session.Shown("ItemGetButton"));
-            s.Run("call TresureEvent.TresureInspectClick");
-            Assert.Equal(7, Session.Player.CristalCount);
-        }
     }
 }

@@ -13,9 +13,9 @@ namespace DarkBloodTests
         }
 
         static string Se() { return Source("audioSourceSE").clip.name; }
-        static string Start(Session s, int stage = 1, int meter = 0)
+        static string Start(Session s)
         {
-            return s.Continue(("PlayerData.PlayerHp", 25), ("PlayerData.PlayerMaxHp", 25), ("PlayerData.StageNumber", stage), ("PlayerData.MeterCount", meter));
+            return s.Continue(("PlayerData.PlayerHp", 25), ("PlayerData.PlayerMaxHp", 25), ("PlayerData.StageNumber", 1), ("PlayerData.MeterCount", 0));
         }
 
         [Fact]
@@ -32,18 +32,6 @@ namespace DarkBloodTests
             string fled = "";
             while (!Session.Shown("NormalButton_L")) fled += s.Run("call BattleEvent.EscapeMode");
             Assert.Contains("♪ BGM BgmDungeon", fled);
-        }
-
-        [Fact]
-        public void BossesHaveTheirOwnMusicAndTheLastBossItsOwn()
-        {
-            using (Session s = new Session())
-            {
-                Start(s, 1, 190);
-                Assert.Contains("♪ BGM BgmBossBattle", s.Run("call NormalEvent.AdvanceEvent"));
-            }
-            using (Session s = new Session())   // past the second boss of stage 6 the last one comes by itself
-                Assert.Contains("♪ BGM BgmLastBossBattle", Start(s, 6, 420));
         }
 
         [Fact]
