@@ -40,6 +40,22 @@ namespace DarkBloodTests
         }
 
         [Fact]
+        public void EveryStageAndArenaMeetsMonstersOfItsOwnRows()
+        {
+            for (int stage = 1; stage <= 10; stage++)
+            {
+                using Session s = new Session(2);
+                System.IO.StringWriter log = new System.IO.StringWriter();
+                UnityStub.Engine.LogWriter = log;
+                int meter = stage % 2 == 1 && stage < 9 ? 160 + stage * 20 : 0;   // odd stages past half way
+                string met = s.Continue(("PlayerData.StageNumber", stage), ("PlayerData.MeterCount", meter), ("PlayerData.PlayerHp", 5000), ("PlayerData.PlayerMaxHp", 5000));
+                for (int i = 0; i < 40 && !met.Contains("が現れた！"); i++) met += s.Step();
+                Assert.Contains("が現れた！", met);
+                Assert.DoesNotContain("is invalidate", log.ToString());
+            }
+        }
+
+        [Fact]
         public void HealGuardAndMergeTakeATurnADodgedHitHurtsNothingAndAMismatchedDropGoesBack()
         {
             using Session s = new Session(2);
