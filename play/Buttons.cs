@@ -1,7 +1,8 @@
-// The scene's OnClick wiring: which on-screen button calls each handler. A handler can be called only
-// while one of its buttons is shown and interactable, as a tap reaches only what the player sees.
-// Handlers not listed here sit on the window (or object) that shows them.
+// The scene's OnClick wiring: which on-screen button calls each handler; a handler that sits on a window
+// (or object) that shows it has that window. `call` reaches only the handlers listed here, and only while
+// one of their buttons is shown and interactable, as a tap reaches only what the player sees.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace DarkBloodPlay
 {
@@ -72,6 +73,18 @@ namespace DarkBloodPlay
             ["ClearWindowController.OnClickButtonL"] = new[] { "ClearWindow" },
             ["ClearWindowController.OnClickButtonR"] = new[] { "ClearWindow" },
             ["ClearWindowController.OnClickBackTitle"] = new[] { "ClearWindow" },
+            ["Button.CloseButtonClick"] = new[] { "WarpCancelButton", "SkillCancelButton" },
+            ["WarpSelect.OnClick"] = Enumerable.Range(1, 10).SelectMany(s => new[] { string.Format("Stage{0:00}Button", s), string.Format("Stage{0:00}halfButton", s) }).ToArray(),
+            ["TutorialManager.OnClickNextTo2"] = new[] { "Tutorial01" },
+            ["TutorialManager.OnClickNextTo3"] = new[] { "Tutorial02" },
+            ["TutorialManager.OnClickNextTo4"] = new[] { "Tutorial03" },
+            ["TutorialManager.OnClickNextToTitle"] = new[] { "Tutorial04" },
+            ["TutorialManager.OnClickNextTo1"] = new[] { "Tutorial04" },
+            ["TutorialManager.OnClickBackTo1"] = new[] { "Tutorial02" },
+            ["TutorialManager.OnClickBackTo2"] = new[] { "Tutorial03" },
+            ["TutorialManager.OnClickBack"] = new[] { "Tutorial01", "Tutorial02", "Tutorial03", "Tutorial04" },
+            ["UIDialog.OnClickButton1"] = new[] { "Button1" },
+            ["UIDialog.OnClickButton2"] = new[] { "Button2" },
         };
     }
 }

@@ -21,6 +21,7 @@ namespace DarkBloodPlay
         readonly Dictionary<GameObject, (string value, float since)> seen = new Dictionary<GameObject, (string, float)>();
         readonly StringWriter screen = new StringWriter();
         string shownBgm;
+        readonly List<string> sounds = new List<string>();   // sound effects played since the last frame
         int shownScene;
         ItemStatus itemStatus;  // the scene's item table, for naming the bag and shop slots
 
@@ -31,6 +32,7 @@ namespace DarkBloodPlay
         {
             this.output = output;
             Engine.Output = output;
+            Engine.Played = source => { if (SoundManager.GetInstance() != null && source == Build.Get(SoundManager.GetInstance(), "audioSourceSE")) sounds.Add(source.clip.name); };
             PreviewLabs.PlayerPrefs.FilePath = saveFile;
             Scenes.Register();
         }
@@ -44,6 +46,7 @@ namespace DarkBloodPlay
             seen.Clear();
             shownScene = 0;
             shownBgm = null;
+            sounds.Clear();
             Engine.LoadSceneNow(scene);
             return Settle();
         }
@@ -109,10 +112,12 @@ namespace DarkBloodPlay
             if (dot < 0) return "call Component.Method [args]";
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             string[] args = parts.Skip(1).ToArray();
-            if (Buttons.OnClick.TryGetValue(typeName + "." + methodName, out string[] buttons) && !buttons.Any(Tappable))
-                return "no button for " + typeName + "." + methodName + " can be tapped now";
+            if (!Buttons.OnClick.TryGetValue(typeName + "." + methodName, out string[] buttons)
+                || (objectName != null && Array.IndexOf(buttons, objectName) < 0))
+                return "no button calls " + (objectName == null ? "" : objectName + ":") + typeName + "." + methodName;
             GameObject named = objectName == null ? null : FindObject(objectName);
-            if (named != null && !Interactable(named)) return "no button for " + typeName + "." + methodName + " can be tapped now";
+            if (!(named != null ? new[] { objectName } : buttons).Any(Tappable))
+                return "no button for " + typeName + "." + methodName + " can be tapped now";
 
             MonoBehaviour component = null;
             foreach (GameObject go in objectName == null ? Engine.Objects : new[] { named })
@@ -123,18 +128,27 @@ namespace DarkBloodPlay
             }
             if (component == null) return typeName + " is not on the screen";
 
+            string error = typeName + " has no handler " + methodName + " taking " + args.Length + " argument(s)";
             foreach (MethodInfo method in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == methodName))
             {
                 ParameterInfo[] ps = method.GetParameters();
                 if (args.Length > ps.Length || args.Length < ps.Count(p => !p.IsOptional)) continue;
                 if (ps.Any(p => typeof(Delegate).IsAssignableFrom(p.ParameterType)) && args.Length < ps.Length) continue;
                 object[] values = new object[ps.Length];
-                for (int i = 0; i < ps.Length; i++)
-                    values[i] = i < args.Length ? Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture) : ps[i].DefaultValue;
+                try
+                {
+                    for (int i = 0; i < ps.Length; i++)
+                        values[i] = i < args.Length ? Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture) : ps[i].DefaultValue;
+                }
+                catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+                {
+                    error = methodName + " takes " + string.Join(", ", ps.Select(p => p.ParameterType.Name)) + ": " + string.Join(" ", args) + " is not that";
+                    continue;
+                }
                 Invoke(component, () => method.Invoke(component, values));
                 return null;
             }
-            return typeName + " has no handler " + methodName + " taking " + args.Length + " argument(s)";
+            return error;
         }
 
         /// <summary>click object: a tap on it (its EventTrigger or IPointerClickHandler).</summary>
@@ -271,6 +285,8 @@ namespace DarkBloodPlay
                 shownBgm = bgm;
                 screen.WriteLine("♪ " + bgm);
             }
+            foreach (string se in sounds) screen.WriteLine("♪ SE " + se);
+            sounds.Clear();
             HashSet<string> visible = new HashSet<string>();
             foreach (GameObject go in Engine.Objects)
             {

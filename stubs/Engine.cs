@@ -39,6 +39,8 @@ namespace UnityStub
         public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static TextWriter Output = Console.Out;
         public static TextWriter LogWriter = Console.Error;
+        /// <summary>Told each time an AudioSource starts to play, for the start to show the sound.</summary>
+        public static Action<AudioSource> Played;
 
         public static void RegisterScene(string name, Action build) { sceneBuilders[name] = build; }
 

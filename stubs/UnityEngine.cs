@@ -262,7 +262,7 @@ namespace UnityEngine
         public bool loop;
         public float volume = 1f;
         public bool isPlaying;
-        public void Play() { isPlaying = clip != null; }
+        public void Play() { isPlaying = clip != null; if (isPlaying) UnityStub.Engine.Played?.Invoke(this); }
         public void Stop() { isPlaying = false; }
     }
 

@@ -12,6 +12,8 @@ namespace DarkBloodTests
         {
             using Session s = new Session();
             s.Continue(Crystals20);
+            s.Refused("call PlayerData.AddCrystal 500");   // only what a button calls can be tapped
+            s.Refused("call StoneAddController.AddCrystalByWatchMovie");
             s.Run("call WarpWindowController.WarpMode");
             string shop = s.Run("call StoneAddController.StoneAddMode");
             Assert.Contains("[StoneAddWindow/StoneBuyChoice02] 魔石を１００コ購入（１０コお得） / ３６０円", shop);

@@ -16,6 +16,7 @@ namespace DarkBloodTests
             s.Continue(Hp);
             Assert.Contains("[OptionButton/OptionButtonText] 戻る", s.Run("call OptionWindowController.OnClickOption"));
             Assert.Equal(Color.green, ColorOf("textBgm3"));
+            Assert.Equal("OnClickBgm takes Int32: x is not that", s.Run("call OptionWindowController.OnClickBgm x"));
             s.Run("call OptionWindowController.OnClickBgm 1");
             Assert.Equal((Color.white, Color.green), (ColorOf("textBgm3"), ColorOf("textBgm1")));
             s.Run("call OptionWindowController.OnClickFont 1");
@@ -92,6 +93,9 @@ namespace DarkBloodTests
             Assert.False(Session.Shown("Tutorial01"));
 
             s.Run("call OptionWindowController.OnClickTutorial");
+            s.Refused("call TutorialManager.OnClickNextTo4");   // page 1 has no button to page 4
+            s.Run("call TutorialManager.OnClickNextTo2");
+            s.Run("call TutorialManager.OnClickNextTo3");
             s.Run("call TutorialManager.OnClickNextTo4");
             Assert.Contains("== TitleScene ==", s.Run("call TutorialManager.OnClickNextToTitle"));
         }

@@ -12,7 +12,6 @@ namespace DarkBloodTests
             return (AudioSource)typeof(SoundManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SoundManager.GetInstance());
         }
 
-        static string Se() { return Source("audioSourceSE").clip.name; }
         static string Start(Session s)
         {
             return s.Continue(("PlayerData.PlayerHp", 25), ("PlayerData.PlayerMaxHp", 25), ("PlayerData.StageNumber", 1), ("PlayerData.MeterCount", 0));
@@ -39,15 +38,12 @@ namespace DarkBloodTests
         {
             using Session s = new Session(2);
             Start(s);
-            s.Run("call OptionWindowController.OnClickOption");
-            Assert.Equal("ButtonPush", Se());
+            Assert.Equal("♪ SE ButtonPush\n", s.Run("call OptionWindowController.OnClickOption").Replace("\r", "").Split("[")[0]);
             s.Run("call OptionWindowController.OnClickBgm 1");
             Assert.Equal((1f / 3, 1f / 3), (Source("audioSourceSE").volume, Source("audioSourceBGM").volume));
             s.Run("call OptionWindowController.OnClickOption");
-            s.Run("call NormalEvent.AdvanceEvent");
-            Assert.Equal("FootStep", Se());
-            s.Run("drag " + Enumerable.Range(0, 5).First(i => Session.Find<CardManager>().GetCardStatus(i).CardName.StartsWith("打撃")) + " up");
-            Assert.Equal("Blow", Se());
+            Assert.Contains("♪ SE ButtonPush\n♪ SE FootStep", s.Run("call NormalEvent.AdvanceEvent").Replace("\r", ""));
+            Assert.Contains("♪ SE Blow", s.Run("drag " + Enumerable.Range(0, 5).First(i => Session.Find<CardManager>().GetCardStatus(i).CardName.StartsWith("打撃")) + " up"));
 
             s.Boot();
             Assert.Equal(1, SoundManager.GetInstance().Volume);
