@@ -34,6 +34,39 @@ namespace DarkBloodPlay
             return Obj(name, parent, active).AddComponent<Image>();
         }
 
+        /// <summary>A picture that takes no tap (raycastTarget off), as art is set in the scenes.</summary>
+        public static Image Art(string name, GameObject parent, bool active = true)
+        {
+            Image image = Img(name, parent, active);
+            image.raycastTarget = false;
+            return image;
+        }
+
+        /// <summary>Places an object: its middle at x, y from its parent's middle, and its size.</summary>
+        public static GameObject At(GameObject go, float x, float y, float width, float height)
+        {
+            RectTransform rect = (RectTransform)go.transform;
+            rect.anchoredPosition = new Vector2(x, y);
+            rect.sizeDelta = new Vector2(width, height);
+            return go;
+        }
+
+        /// <summary>Stretches an object over the whole of its parent, as a panel over the screen.</summary>
+        public static GameObject Stretch(GameObject go)
+        {
+            RectTransform rect = (RectTransform)go.transform;
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            rect.sizeDelta = Vector2.zero;
+            return go;
+        }
+
+        /// <summary>A canvas the size of the screen (CanvasScaler's 750 x 1334).</summary>
+        public static GameObject Canvas(string name)
+        {
+            return At(Obj(name), 0, 0, 750, 1334);
+        }
+
         /// <summary>A button object: an image, a UI button and its label as a child.</summary>
         public static GameObject Btn(string name, GameObject parent, string textName = null, string label = "")
         {
@@ -114,11 +147,12 @@ namespace DarkBloodPlay
                     FieldInfo label = fields.Find(l => l.Name == f.Name + "Text" && l.FieldType == typeof(Text) && l.GetValue(c) == null);
                     GameObject go = Img(f.Name, parent).gameObject;
                     if (f.Name.Contains("Button")) go.AddComponent<UIButton>();
+                    else go.GetComponent<Image>().raycastTarget = false;   // art: a blank placeholder takes no tap
                     if (label != null) label.SetValue(c, Txt(label.Name, go));
                     value = go;
                 }
                 else if (type == typeof(Text)) value = Txt(f.Name, parent);
-                else if (type == typeof(Image)) value = Img(f.Name, parent);
+                else if (type == typeof(Image)) value = Art(f.Name, parent);
                 else if (type == typeof(UIButton)) value = Img(f.Name, parent).gameObject.AddComponent<UIButton>();
                 else if (type == typeof(InputField)) value = Obj(f.Name, parent).AddComponent<InputField>();
                 else if (type == typeof(Sprite)) value = new Sprite(f.Name);
@@ -131,7 +165,7 @@ namespace DarkBloodPlay
         /// <summary>An animation of three blank frames shown on its own image.</summary>
         public static SpriteAnimation Animation(string name, GameObject parent, float interval = 0.2f, bool loop = false)
         {
-            Image target = Img(name, parent, false);
+            Image target = Art(name, parent, false);
             return Add<SpriteAnimation>(Obj(name + "Anim", parent),
                 ("clip", new[] { new Sprite(name + "1"), new Sprite(name + "2"), new Sprite(name + "3") }),
                 ("intervals", new[] { interval, interval, interval }),

@@ -45,7 +45,7 @@ namespace DarkBloodPlay
             ["EquipWindowController.DropItem"] = new[] { "EquipConfirmButton_L" },
             ["EquipWindowController.CancelDropItem"] = new[] { "EquipConfirmButton_R" },
             ["PlayerData.ChengeGrowthTypeToNext"] = new[] { "GrowTypeButton" },
-            ["BadStatusHelpController.ShowHelp"] = new[] { "Hud" },
+            ["BadStatusHelpController.ShowHelp"] = new[] { "Hud/iconPoison", "Hud/iconParalysis", "Hud/iconStone", "Hud/iconDeadCurse", "Hud/iconBleed", "Hud/iconConfuse" },
             ["BadStatusHelpController.HideHelp"] = new[] { "BadStatusHelp" },
             ["WarpWindowController.OnClickWarp"] = new[] { "WarpButton" },
             ["StoneAddController.StoneAddMode"] = new[] { "WarpWindow", "BuyStone" },

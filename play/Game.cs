@@ -117,7 +117,7 @@ namespace DarkBloodPlay
                 return "no button calls " + (objectName == null ? "" : objectName + ":") + typeName + "." + methodName;
             GameObject named = objectName == null ? null : FindObject(objectName);
             if (!(named != null ? new[] { objectName } : buttons).Any(Tappable))
-                return "no button for " + typeName + "." + methodName + " can be tapped now";
+                return "no button for " + typeName + "." + methodName + " can be tapped now" + Covered(named != null ? new[] { objectName } : buttons);
 
             MonoBehaviour component = null;
             foreach (GameObject go in objectName == null ? Engine.Objects : new[] { named })
@@ -151,11 +151,20 @@ namespace DarkBloodPlay
             return error;
         }
 
+        /// <summary>": X lies over B" when a shown, enabled button B of these is covered.</summary>
+        static string Covered(IEnumerable<string> buttons)
+        {
+            GameObject button = Engine.Objects.FirstOrDefault(go => (buttons.Contains(go.name) || buttons.Contains(Path(go, false))) && go.activeInHierarchy && Interactable(go));
+            GameObject over = button == null ? null : Over(button);
+            return over == null ? string.Empty : ": " + over.name + " lies over " + button.name;
+        }
+
         /// <summary>click object: a tap on it (its EventTrigger or IPointerClickHandler).</summary>
         string Click(string name)
         {
             GameObject go = FindObject(name);
             if (go == null || !go.activeInHierarchy) return name + " is not on the screen";
+            if (Over(go) != null) return name + " can't be tapped now: " + Over(go).name + " lies over it";
             List<IPointerClickHandler> handlers = Handlers<IPointerClickHandler>(go);
             if (handlers.Count == 0) return "nothing happens when " + name + " is tapped";
             foreach (IPointerClickHandler handler in handlers)
@@ -175,6 +184,7 @@ namespace DarkBloodPlay
             else if (parts[1] == "onto" && parts.Length == 3 && Card(parts[2]) != null)
                 delta = Position(Card(parts[2])) - Position(card);
             else return "drag N up | drag N onto M | drag N back";
+            if (card.activeInHierarchy && Over(card) != null) return card.name + " can't be tapped now: " + Over(card).name + " lies over it";
 
             PointerEventData data = new PointerEventData { position = Position(card) };
             Send<IBeginDragHandler>(card, h => h.OnBeginDrag(data));
@@ -202,10 +212,70 @@ namespace DarkBloodPlay
             return null;
         }
 
-        /// <summary>Shown, and not a disabled button.</summary>
+        /// <summary>Shown, not a disabled button, and nothing drawn over it.</summary>
         static bool Tappable(string name)
         {
-            return Engine.Objects.Any(go => go.name == name && go.activeInHierarchy && Interactable(go));
+            return Engine.Objects.Any(go => (go.name == name || Path(go, false) == name) && go.activeInHierarchy && Interactable(go) && Over(go) == null);
+        }
+
+        /// <summary>
+        /// What takes a tap on the middle of go before go does: an image that catches taps and is drawn later
+        /// (a later sibling, or within one) over that point, as a panel, a window or a lock over a button.
+        /// </summary>
+        static GameObject Over(GameObject go)
+        {
+            Vector2 point = Middle(go.transform);
+            // a tap on a part of a button (or of a card or slot) goes up to it; a window that stands for its buttons
+            // is covered by what opens within it
+            bool whole = Engine.ComponentsOf(go).Any(c => c is Selectable || c is IEventSystemHandler);
+            bool later = false;
+            foreach (GameObject other in DrawOrder())
+            {
+                if (other == go) later = true;
+                if (!later || other == go || !other.activeInHierarchy || (whole && IsWithin(other.transform, go.transform))) continue;
+                Image image = other.GetComponent<Image>();
+                (Vector2 min, Vector2 max) area = Area(other.transform);
+                if (image != null && image.enabled && image.raycastTarget && point.x >= area.min.x && point.x <= area.max.x
+                    && point.y >= area.min.y && point.y <= area.max.y) return other;
+            }
+            return null;
+        }
+
+        /// <summary>The scene in the order Unity draws it: each object before its children, siblings in order.</summary>
+        static IEnumerable<GameObject> DrawOrder()
+        {
+            return Engine.Objects.Where(go => go.transform.parent == null).ToList().SelectMany(Tree);
+        }
+
+        static IEnumerable<GameObject> Tree(GameObject go)
+        {
+            return new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(child => Tree(child.gameObject)));
+        }
+
+        static bool IsWithin(Transform t, Transform ancestor)
+        {
+            for (; t != null; t = t.parent) if (t == ancestor) return true;
+            return false;
+        }
+
+        /// <summary>Where an object lies on the screen, from its RectTransform within its parent's area.</summary>
+        static (Vector2 min, Vector2 max) Area(Transform t)
+        {
+            RectTransform r = (RectTransform)t;
+            (Vector2 min, Vector2 max) parent = t.parent == null ? (Vector2.zero, Vector2.zero) : Area(t.parent);
+            Vector2 span = parent.max - parent.min;
+            Vector2 low = parent.min + Scale(span, r.anchorMin), high = parent.min + Scale(span, r.anchorMax);
+            Vector2 size = high - low + r.sizeDelta;
+            Vector2 pivot = low + Scale(high - low, r.pivot) + r.anchoredPosition;
+            return (pivot - Scale(size, r.pivot), pivot - Scale(size, r.pivot) + size);
+        }
+
+        static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
+
+        static Vector2 Middle(Transform t)
+        {
+            (Vector2 min, Vector2 max) area = Area(t);
+            return (area.min + area.max) / 2;
         }
 
         /// <summary>Not a disabled button.</summary>

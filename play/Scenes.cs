@@ -24,7 +24,7 @@ namespace DarkBloodPlay
             TitleManager title = Add<TitleManager>(Obj("TitleManager"), ("sceneFadeManager", fade));
             GameObject data = Obj("GameData");
             Add<PlayerData>(data, ("growthTypeStatus", data.AddComponent<GrowthTypeStatus>()), ("titleManager", title));
-            GameObject canvas = Obj("CanvasTitle");
+            GameObject canvas = Canvas("CanvasTitle");
             Txt("TitleText", canvas, "DarkBlood");
             Btn("StartButton", canvas, label: "タップしてスタート");
         }
@@ -47,24 +47,24 @@ namespace DarkBloodPlay
         {
             Sound();
             SceneFadeManager fade = Fade();
-            GameObject canvas = Obj("CanvasStory");
+            GameObject canvas = Canvas("CanvasStory");
             List<StoryManager.StoryData> list = new List<StoryManager.StoryData>();
             for (int i = 0; i < texts.Length; i++)
             {
-                GameObject panel = Img("Story" + (i + 1), canvas).gameObject;
+                GameObject panel = Stretch(Img("Story" + (i + 1), canvas).gameObject);
                 Txt("StoryText", panel, texts[i]);
                 list.Add(new StoryManager.StoryData { panelStory = panel });
             }
-            GameObject skip = Img("PanelForSkip", canvas).gameObject;
             if (credits != null)
             {
-                GameObject panel = Img("Credits", canvas).gameObject;
+                GameObject panel = Stretch(Img("Credits", canvas).gameObject);
                 Txt("StoryText", panel, credits);
                 GameObject input = Btn("CreditsButton", panel, label: "タイトルへ");
                 input.AddComponent<EndingWindowController>();
                 input.SetActive(false);
                 list.Add(new StoryManager.StoryData { panelStory = panel, panelLastInput = input });
             }
+            GameObject skip = Stretch(Img("PanelForSkip", canvas).gameObject);   // over the panels, until the last one waits
             Add<StoryManager>(Obj("StoryManager"), ("sceneFadeManager", fade), ("bgm", bgm),
                 ("listStoryData", list), ("panelForSkip", skip));
         }

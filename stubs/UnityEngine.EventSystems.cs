@@ -44,7 +44,14 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) { listeners.Add(call); }   // play/ taps through play/Buttons.cs
+    }
 
     public class UnityEvent<T0>
     {

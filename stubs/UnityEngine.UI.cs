@@ -8,6 +8,7 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
+        public bool raycastTarget = true;   // whether it catches a tap (play/ tells what lies on top)
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -39,7 +40,10 @@ namespace UnityEngine.UI
         public bool interactable = true;
     }
 
-    public class Button : Selectable { }
+    public class Button : Selectable
+    {
+        public Events.UnityEvent onClick = new Events.UnityEvent();
+    }
 
     public class InputField : Selectable
     {

@@ -26,6 +26,7 @@ namespace DarkBloodTests
 
             s.Run("click Item1_0");
             Assert.Contains("本当に捨てますか？", s.Run("call ItemWindowController.OnClickDropButton"));
+            s.Refused(Use);   // はい/いいえ lie over 使う/捨てる
             Assert.Contains("毒消し草 / 猛毒状態を治す", s.Run("call ItemWindowController.CancelDropItem"));
             s.Run("call Button.DeleteItemConfirmButton");
             Assert.False(Session.Shown("ItemConfirmButton_L"));
@@ -103,7 +104,7 @@ namespace DarkBloodTests
             s.Continue(Hp(10, ("ItemLoad.DataList", "12,1,7,11")));
             BattleEvent battle = Session.Find<BattleEvent>();
             battle.ShowEnemy(1, BattleEvent.EnemyType.Normal);
-            s.Run("wait 1");
+            s.Run("wait 3");
             int turn = battle._MonsterData.Turn;
 
             s.Run("call Button.ItemButtonClick");
@@ -121,7 +122,7 @@ namespace DarkBloodTests
             Assert.False(battle.IsInBattle);
 
             battle.ShowEnemy(1, BattleEvent.EnemyType.Normal);
-            s.Run("wait 1");
+            s.Run("wait 3");
             s.Run("call Button.ItemButtonClick");
             s.Run("click Item1_0");
             Assert.Contains("どうやら逃げ切れたようだ。", s.Run(Use));

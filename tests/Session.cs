@@ -60,7 +60,7 @@ namespace DarkBloodTests
         {
             string printed = Keep(game.Run(command));
             Assert.DoesNotContain("!!", printed);
-            Assert.False(printed.StartsWith("no button") || printed.Contains("is not on the screen") || printed.StartsWith("unknown"), command + ": " + printed);
+            Assert.False(printed.StartsWith("no button") || printed.Contains("is not on the screen") || printed.Contains("can't be tapped") || printed.StartsWith("unknown"), command + ": " + printed);
             return printed;
         }
 
@@ -83,7 +83,7 @@ namespace DarkBloodTests
         public string Refused(string command)
         {
             string printed = game.Run(command);
-            Assert.True(printed.StartsWith("no button") || printed.Contains("is not on the screen"), command + ": " + printed);
+            Assert.True(printed.StartsWith("no button") || printed.Contains("is not on the screen") || printed.Contains("can't be tapped"), command + ": " + printed);
             return printed;
         }
 

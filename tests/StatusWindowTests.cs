@@ -18,6 +18,8 @@ namespace DarkBloodTests
         public void TheWindowShowsTotalsWithGearAndTheGrowthTypeGoesRound()
         {
             using Session s = Start(("PlayerData.PlayerAgi", 100));
+            Assert.False(Session.Shown("textBleedCount"));   // on the bleed icon, hidden with it
+            s.Refused("call PlayerData.ChengeGrowthTypeToNext");   // 成長タイプ変更 is in the status window
             string open = s.Run("call Button.StatusButtonClick");
             foreach (string shown in new[] { "righthandequiptext] ダガー+1", "lefthandequiptext] 鉄の盾", "acceequip02text] 疾風の指輪",
                 "atktotaltext] 11", "deftotaltext] 9", "agitotaltext] 104", "equip_agitext] +4", "avoidratetext] 15%", "trapavoidratetext] 40%",
@@ -67,9 +69,12 @@ namespace DarkBloodTests
                 ("PlayerData.IsCurse", 1), ("PlayerData.CountCurse", 3));
             string[] help = { "出血状態　あと6ターン継続", "猛毒状態 / １ターン経過後にMaxHpの5％分", "マヒ状態 / 30％の確率", "石化状態　あと4ターンで死亡", "死の呪い状態　あと3ターンで死亡" };
             for (int i = 0; i < help.Length; i++)
+            {
                 Assert.Contains("[BadStatusHelp/BadStatusText] " + help[i], s.Run("call BadStatusHelpController.ShowHelp " + (i + 1)));
-            s.Run("call BadStatusHelpController.HideHelp");
-            Assert.False(Session.Shown("BadStatusHelp"));
+                s.Refused("call BadStatusHelpController.ShowHelp 1");   // the help lies over the icons until it is closed
+                s.Run("call BadStatusHelpController.HideHelp");
+                Assert.False(Session.Shown("BadStatusHelp"));
+            }
         }
     }
 }

@@ -59,9 +59,10 @@ namespace DarkBloodTests
             Assert.True(Session.Shown("Warp"));
 
             string warp = s.Run("call NormalEvent.AdvanceEvent");
-            InOrder(warp, "[Hud/stagename] 嘆きの地下水路", "[MainWindow/MainText] 嘆きの地下水路に転送された。", "[UIDialog/Button2] 今はしない");
+            InOrder(warp, "[Hud/stagename] 嘆きの地下水路", "[MainWindow/MainText] 嘆きの地下水路に転送された。", "[UIDialog/Button2/Text] 今はしない");
             Assert.Equal((2, 0), (Session.Player.StageNumber, Session.Player.MeterCount));
             Assert.False(Session.Shown("Warp"));
+            s.Refused("call NormalEvent.AdvanceEvent");   // the dialog's panel lies over the whole screen
             Engine.Output = game;
             s.Run("call UIDialog.OnClickButton2");
             Assert.False(Session.Shown("UIDialog"));
