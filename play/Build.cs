@@ -145,9 +145,9 @@ namespace DarkBloodPlay
                 if (type == typeof(GameObject))
                 {
                     FieldInfo label = fields.Find(l => l.Name == f.Name + "Text" && l.FieldType == typeof(Text) && l.GetValue(c) == null);
-                    GameObject go = Img(f.Name, parent).gameObject;
-                    if (f.Name.Contains("Button")) go.AddComponent<UIButton>();
-                    else go.GetComponent<Image>().raycastTarget = false;   // art: a blank placeholder takes no tap
+                    bool isButton = f.Name.Contains("Button");
+                    GameObject go = (isButton ? Img(f.Name, parent) : Art(f.Name, parent)).gameObject;   // art takes no tap
+                    if (isButton) go.AddComponent<UIButton>();
                     if (label != null) label.SetValue(c, Txt(label.Name, go));
                     value = go;
                 }

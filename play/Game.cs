@@ -32,7 +32,11 @@ namespace DarkBloodPlay
         {
             this.output = output;
             Engine.Output = output;
-            Engine.Played = source => { if (SoundManager.GetInstance() != null && source == Build.Get(SoundManager.GetInstance(), "audioSourceSE")) sounds.Add(source.clip.name); };
+            Engine.Played = source =>
+            {
+                SoundManager sound = SoundManager.GetInstance();
+                if (sound != null && source == (AudioSource)Build.Get(sound, "audioSourceSE")) sounds.Add(source.clip.name);
+            };
             PreviewLabs.PlayerPrefs.FilePath = saveFile;
             Scenes.Register();
         }
@@ -116,8 +120,9 @@ namespace DarkBloodPlay
                 || (objectName != null && Array.IndexOf(buttons, objectName) < 0))
                 return "no button calls " + (objectName == null ? "" : objectName + ":") + typeName + "." + methodName;
             GameObject named = objectName == null ? null : FindObject(objectName);
-            if (!(named != null ? new[] { objectName } : buttons).Any(Tappable))
-                return "no button for " + typeName + "." + methodName + " can be tapped now" + Covered(named != null ? new[] { objectName } : buttons);
+            string[] tapped = named != null ? new[] { objectName } : buttons;
+            if (!tapped.Any(Tappable))
+                return "no button for " + typeName + "." + methodName + " can be tapped now" + Covered(tapped);
 
             MonoBehaviour component = null;
             foreach (GameObject go in objectName == null ? Engine.Objects : new[] { named })
@@ -154,7 +159,7 @@ namespace DarkBloodPlay
         /// <summary>": X lies over B" when a shown, enabled button B of these is covered.</summary>
         static string Covered(IEnumerable<string> buttons)
         {
-            GameObject button = Engine.Objects.FirstOrDefault(go => (buttons.Contains(go.name) || buttons.Contains(Path(go, false))) && go.activeInHierarchy && Interactable(go));
+            GameObject button = Engine.Objects.FirstOrDefault(go => buttons.Any(b => IsNamed(go, b)) && go.activeInHierarchy && Interactable(go));
             GameObject over = button == null ? null : Over(button);
             return over == null ? string.Empty : ": " + over.name + " lies over " + button.name;
         }
@@ -164,7 +169,8 @@ namespace DarkBloodPlay
         {
             GameObject go = FindObject(name);
             if (go == null || !go.activeInHierarchy) return name + " is not on the screen";
-            if (Over(go) != null) return name + " can't be tapped now: " + Over(go).name + " lies over it";
+            GameObject over = Over(go);
+            if (over != null) return name + " can't be tapped now: " + over.name + " lies over it";
             List<IPointerClickHandler> handlers = Handlers<IPointerClickHandler>(go);
             if (handlers.Count == 0) return "nothing happens when " + name + " is tapped";
             foreach (IPointerClickHandler handler in handlers)
@@ -184,7 +190,8 @@ namespace DarkBloodPlay
             else if (parts[1] == "onto" && parts.Length == 3 && Card(parts[2]) != null)
                 delta = Position(Card(parts[2])) - Position(card);
             else return "drag N up | drag N onto M | drag N back";
-            if (card.activeInHierarchy && Over(card) != null) return card.name + " can't be tapped now: " + Over(card).name + " lies over it";
+            GameObject over = card.activeInHierarchy ? Over(card) : null;
+            if (over != null) return card.name + " can't be tapped now: " + over.name + " lies over it";
 
             PointerEventData data = new PointerEventData { position = Position(card) };
             Send<IBeginDragHandler>(card, h => h.OnBeginDrag(data));
@@ -215,7 +222,13 @@ namespace DarkBloodPlay
         /// <summary>Shown, not a disabled button, and nothing drawn over it.</summary>
         static bool Tappable(string name)
         {
-            return Engine.Objects.Any(go => (go.name == name || Path(go, false) == name) && go.activeInHierarchy && Interactable(go) && Over(go) == null);
+            return Engine.Objects.Any(go => IsNamed(go, name) && go.activeInHierarchy && Interactable(go) && Over(go) == null);
+        }
+
+        /// <summary>An object by its name, or by its path below the canvas ("Hud/iconBleed").</summary>
+        static bool IsNamed(GameObject go, string name)
+        {
+            return go.name == name || Path(go, false) == name;
         }
 
         /// <summary>
@@ -228,15 +241,13 @@ namespace DarkBloodPlay
             // a tap on a part of a button (or of a card or slot) goes up to it; a window that stands for its buttons
             // is covered by what opens within it
             bool whole = Engine.ComponentsOf(go).Any(c => c is Selectable || c is IEventSystemHandler);
-            bool later = false;
-            foreach (GameObject other in DrawOrder())
+            foreach (GameObject other in DrawOrder().SkipWhile(o => o != go).Skip(1))
             {
-                if (other == go) later = true;
-                if (!later || other == go || !other.activeInHierarchy || (whole && IsWithin(other.transform, go.transform))) continue;
+                if (!other.activeInHierarchy || (whole && IsWithin(other.transform, go.transform))) continue;
                 Image image = other.GetComponent<Image>();
+                if (image == null || !image.enabled || !image.raycastTarget) continue;
                 (Vector2 min, Vector2 max) area = Area(other.transform);
-                if (image != null && image.enabled && image.raycastTarget && point.x >= area.min.x && point.x <= area.max.x
-                    && point.y >= area.min.y && point.y <= area.max.y) return other;
+                if (point.x >= area.min.x && point.x <= area.max.x && point.y >= area.min.y && point.y <= area.max.y) return other;
             }
             return null;
         }
@@ -244,7 +255,7 @@ namespace DarkBloodPlay
         /// <summary>The scene in the order Unity draws it: each object before its children, siblings in order.</summary>
         static IEnumerable<GameObject> DrawOrder()
         {
-            return Engine.Objects.Where(go => go.transform.parent == null).ToList().SelectMany(Tree);
+            return Engine.Objects.Where(go => go.transform.parent == null).SelectMany(Tree);
         }
 
         static IEnumerable<GameObject> Tree(GameObject go)
