@@ -28,7 +28,15 @@ namespace DarkBloodTests
             Assert.Contains("[Battle/EnemyTurn/EnemyTurnText] 2", met);
             Assert.Equal(1f, Session.Object("EnemyGauge").GetComponent<UnityEngine.UI.Image>().fillAmount);
 
+            // the blow's animation shows each of its three frames for its own interval before it finishes
+            SpriteAnimation blow = Session.Object("attackAnimeBlowAnim").GetComponent<SpriteAnimation>();
+            bool finished = false;
+            System.Collections.Generic.List<string> frames = new System.Collections.Generic.List<string>();
+            blow.onFinished += () => finished = true;
+            Session.Watch(() => { if (Session.Shown("attackAnimeBlow") && !finished) frames.Add(Session.Object("attackAnimeBlow").GetComponent<UnityEngine.UI.Image>().sprite.name); });
             string hit = s.Run("drag 2 up");
+            Assert.Equal(new[] { "attackAnimeBlow1", "attackAnimeBlow2", "attackAnimeBlow3" }, frames.Distinct());
+            Assert.Equal(frames.Count(f => f == "attackAnimeBlow1"), frames.Count(f => f == "attackAnimeBlow2"));
             Assert.Contains("キラービーを打ち据え、7のダメージを与えた！", hit);
             Assert.Contains("[Battle/EnemyTurn/EnemyTurnText] 1", hit);
             Assert.Equal(0.3f, Session.Object("EnemyGauge").GetComponent<UnityEngine.UI.Image>().fillAmount, 3);

@@ -17,6 +17,17 @@ namespace DarkBloodTests
         }
 
         [Fact]
+        public void TheLastBossFadeLowersTheMusicFromTheVolumeTheOptionsSet()
+        {
+            using Session s = new Session(2);
+            float loudest = 0;
+            s.Booted = () => Session.Watch(() => loudest = System.Math.Max(loudest, ((UnityEngine.AudioSource)typeof(SoundManager)
+                .GetField("audioSourceBGM", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SoundManager.GetInstance())).volume));
+            Assert.Contains("♪ BGM stopped", s.Continue(("SoundManager.volume", 1), ("PlayerData.StageNumber", 6), ("PlayerData.MeterCount", 400), ("PlayerData.PlayerHp", 5000), ("PlayerData.PlayerMaxHp", 5000)));
+            Assert.Equal(1f / 3, loudest);
+        }
+
+        [Fact]
         public void TheThreeLastBossesTalkAndTheLastOnesDefeatOpensTheEndingWhoseButtonReturnsToTheTitle()
         {
             using Session s = new Session(2);

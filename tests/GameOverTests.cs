@@ -69,6 +69,7 @@ namespace DarkBloodTests
         {
             using Session s = new Session(1);
             Assert.Contains("冒険者は倒れた...", s.Continue(Fallen(5)));
+            Assert.Equal(0.7f, Session.Find<FadeWindowController>().GetComponent<UnityEngine.UI.Image>().color.a);   // the screen darkened to the full fade
             string refused = s.Run("call GameOverWindowController.OnClickRebirth");
             Assert.Contains("[MainWindow/MainText] 魔石が足りません。", refused);
             Assert.Contains("今回の到達地点 / 魔物の洞窟  120m", refused);

@@ -18,6 +18,7 @@ namespace DarkBloodTests
         readonly string saveFile = Path.Combine(Path.GetTempPath(), "darkblood-test-" + Guid.NewGuid() + ".save");
         readonly Game game;
         public string Output = string.Empty;
+        public Action Booted;   // runs when the program has started, before the first tap
 
         public Session(int seed = 1)
         {
@@ -30,7 +31,9 @@ namespace DarkBloodTests
         public string Boot()
         {
             StoryManager.IsFirstPlay = false;   // a new process: the game's statics start over
-            return Keep(game.Start());
+            string printed = Keep(game.Start());
+            Booted?.Invoke();
+            return printed;
         }
 
         /// <summary>A save that finished the tutorial and holds these keys; then boots and taps start.</summary>
@@ -102,6 +105,20 @@ namespace DarkBloodTests
         public static bool Shown(string name) { GameObject go = Game.FindObject(name); return go != null && go.activeInHierarchy; }
         public static string Text(string name) { return Game.FindObject(name).GetComponent<Text>().text; }
         public static PlayerData Player { get { return PlayerData.GetInstance(); } }
+
+        /// <summary>Calls each at every frame from now on, in Update, through scene loads: what a test sees between a command's frames.</summary>
+        public static void Watch(Action each)
+        {
+            GameObject go = new GameObject("Watch");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            go.AddComponent<Watcher>().Each = each;
+        }
+
+        sealed class Watcher : MonoBehaviour
+        {
+            public Action Each;
+            void Update() { Each(); }
+        }
 
         public void Dispose()
         {

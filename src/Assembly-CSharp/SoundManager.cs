@@ -160,12 +160,13 @@ public class SoundManager : MonoBehaviour
 	void Awake()
 	{
 		// すでにインスタンスがある場合は削除している
-		if ( instance != null )
+		if ( instance != null && instance != this )
 		{
 			Destroy( gameObject );
 			Debug.Log( "SoundManager is already exist! This object was destroyed." );
 			return;
 		}
+		instance = this;
 
 		//  シーンが切り替わっても削除されないオブジェクトとして登録
 		DontDestroyOnLoad( gameObject );
@@ -296,6 +297,10 @@ public class SoundManager : MonoBehaviour
 	//--------------------------------------------
 	public void RestartBGM()
 	{
+		if ( oldBGM == BGM.Max )
+		{
+			return;
+		}
 		PlayBGM( oldBGM, true );
 	}
 
@@ -347,8 +352,8 @@ public class SoundManager : MonoBehaviour
 	//--------------------------------------------
 	IEnumerator StartFadeOutBGM( float interval )
 	{
-		float changeVolume	= volume / ( interval / intervalFadeTick );
-		float vol = volume;
+		float changeVolume	= audioSourceBGM.volume / ( interval / intervalFadeTick );
+		float vol = audioSourceBGM.volume;
 
 		// ボリュームが０になるまで繰り返す
 		while ( vol > 0f )

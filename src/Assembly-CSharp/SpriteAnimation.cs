@@ -81,6 +81,9 @@ public class SpriteAnimation : MonoBehaviour
                 break;
             }
 
+            //画像位置を一つ移動
+            currentClip++;
+
             //  次の画像再生が最後まで（終了）したかどうか
             if ( currentClip >= clip.Length )
             {
@@ -100,9 +103,6 @@ public class SpriteAnimation : MonoBehaviour
             //  確定した番号で画像を再生する
             animTargetImage.sprite = clip[currentClip];
             animTargetImage.SetNativeSize();
-
-            //画像位置を一つ移動
-            currentClip++;
         }
 
         //  終了時コールバック処理

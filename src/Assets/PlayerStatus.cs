@@ -418,6 +418,7 @@ public class PlayerStatus : MonoBehaviour
         textCurseCount.gameObject.SetActive(playerData.IsCurse);
         iconBleed.SetActive(playerData.IsBleed);
         textBleedCount.text = playerData.CountBleed.ToString();
+        textBleedCount.gameObject.SetActive(playerData.IsBleed);
         iconConfuse.SetActive(playerData.IsConfuse);
         textConfuseCount.text = playerData.CountConfuse.ToString();
         textConfuseCount.gameObject.SetActive(playerData.IsConfuse);

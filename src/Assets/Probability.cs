@@ -11,9 +11,9 @@ public static class Probability
     public static bool DetectFromPercent(float percent)
     {
         int num = 0;
-        if (percent.ToString().IndexOf(".") > 0)
+        if (percent.ToString(System.Globalization.CultureInfo.InvariantCulture).IndexOf(".") > 0)
         {
-            num = percent.ToString().Split('.')[1].Length;
+            num = percent.ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.')[1].Length;
         }
         int num2 = (int)Mathf.Pow(10f, num);
         int num3 = 100 * num2;

@@ -349,11 +349,11 @@ public class BattleEvent : MonoBehaviour {
         } 
         else if (enemy == EnemyType.Rare)
         {
-            monsterId = getCrossEnemyId(Floor);
+            monsterId = getRareEnemyId(Floor);
         } 
         else if (enemy == EnemyType.Cross)
         {
-            monsterId = getRareEnemyId(Floor);
+            monsterId = getCrossEnemyId(Floor);
         } 
         else if (enemy == EnemyType.Cemetary)
         {

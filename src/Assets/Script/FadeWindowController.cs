@@ -65,6 +65,7 @@ public class FadeWindowController : MonoBehaviour {
 			SetFadeAlpha(plus * i);
 			yield return new WaitForSeconds(intervalTick);
 		}
+		SetFadeAlpha(percent);
 	}
 
 	/// <summary>
@@ -73,7 +74,7 @@ public class FadeWindowController : MonoBehaviour {
 	/// <param name="interval"></param>
 	public void Hide(float interval = intervalDefaultFade)
 	{
-		FadeIn(intervalDefaultFade);
+		FadeIn(interval);
 	}
 	/// <summary>
 	/// フェードイン処理
@@ -96,5 +97,9 @@ public class FadeWindowController : MonoBehaviour {
 			yield return new WaitForSeconds(intervalTick);
 		}
 		SetFadeAlpha(0);
+		if (callback != null)
+		{
+			callback();
+		}
 	}
 }

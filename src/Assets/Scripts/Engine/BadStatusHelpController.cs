@@ -89,23 +89,23 @@ public class BadStatusHelpController : MonoBehaviour {
                 break;
 
             case Type.Bleed:
-                iconObject = iconConfuse;
+                iconObject = iconBleed;
                 break;
 
             case Type.Poison:
-                iconObject = iconConfuse;
+                iconObject = iconPoison;
                 break;
 
             case Type.Paralysis:
-                iconObject = iconConfuse;
+                iconObject = iconParalysis;
                 break;
 
             case Type.Stone:
-                iconObject = iconConfuse;
+                iconObject = iconStone;
                 break;
 
             case Type.Curse:
-                iconObject = iconConfuse;
+                iconObject = iconCurse;
                 break;
         }
 

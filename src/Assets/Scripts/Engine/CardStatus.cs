@@ -53,6 +53,8 @@ public class CardStatus : MonoBehaviour {
             CardPower    = 0f;
             EffectTurn   = 0;
             CardComment  = string.Empty;
+            CardName     = string.Empty;
+            CardDesc     = string.Empty;
             return;
         }
 

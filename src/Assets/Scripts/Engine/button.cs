@@ -217,7 +217,7 @@ public class Button : MonoBehaviour
         else
         {
             ItemButton.GetComponent<Image>().sprite =
-                Resources.Load<Sprite>(imagePath+"Cancelbutton");
+                Resources.Load<Sprite>(imagePath+"Itembutton");
         }   
     }
 

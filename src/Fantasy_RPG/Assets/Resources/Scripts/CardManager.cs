@@ -215,10 +215,10 @@ public class CardManager : MonoBehaviour {
             listWorkSave.Add(cardStatus.CardID);
         }
         PreviewLabs.PlayerPrefs.SetString(KEY_LIST_CARD_ID, Lib.GetStringByIntList(listWorkSave));
+        PreviewLabs.PlayerPrefs.SetInt(KEY_IS_SHOW_CARD_SCREEN, Lib.GetIntValueByBool(IsShowCardScreen()));
         if (isFlush) {
             PreviewLabs.PlayerPrefs.Save();
         }
-        PreviewLabs.PlayerPrefs.SetInt(KEY_IS_SHOW_CARD_SCREEN, Lib.GetIntValueByBool(IsShowCardScreen()));
     }
 
     public void Backup() {
@@ -505,11 +505,11 @@ public class CardManager : MonoBehaviour {
     [SerializeField]
     private int countFadeSkillFlash = 10;
     private IEnumerator FlashSkillRect() {
+        isShowSkill = true;
         if (countSkillShowing > 0) {
             yield break;
         }
         countSkillShowing++;
-        isShowSkill = true;
         float interval = 0;
         float alphaPlus = 0;
         bool isPlus = false;
