@@ -30,10 +30,11 @@ namespace DarkBloodTests
 
             // the blow's animation shows each of its three frames for its own interval before it finishes
             SpriteAnimation blow = Session.Object("attackAnimeBlowAnim").GetComponent<SpriteAnimation>();
+            UnityEngine.UI.Image shown = Session.Object("attackAnimeBlow").GetComponent<UnityEngine.UI.Image>();
             bool finished = false;
             System.Collections.Generic.List<string> frames = new System.Collections.Generic.List<string>();
             blow.onFinished += () => finished = true;
-            Session.Watch(() => { if (Session.Shown("attackAnimeBlow") && !finished) frames.Add(Session.Object("attackAnimeBlow").GetComponent<UnityEngine.UI.Image>().sprite.name); });
+            Session.Watch(() => { if (shown.gameObject.activeInHierarchy && !finished) frames.Add(shown.sprite.name); });
             string hit = s.Run("drag 2 up");
             Assert.Equal(new[] { "attackAnimeBlow1", "attackAnimeBlow2", "attackAnimeBlow3" }, frames.Distinct());
             Assert.Equal(frames.Count(f => f == "attackAnimeBlow1"), frames.Count(f => f == "attackAnimeBlow2"));

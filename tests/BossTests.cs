@@ -21,8 +21,11 @@ namespace DarkBloodTests
         {
             using Session s = new Session(2);
             float loudest = 0;
-            s.Booted = () => Session.Watch(() => loudest = System.Math.Max(loudest, ((UnityEngine.AudioSource)typeof(SoundManager)
-                .GetField("audioSourceBGM", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SoundManager.GetInstance())).volume));
+            s.Booted = () =>
+            {
+                UnityEngine.AudioSource bgm = SoundTests.Source("audioSourceBGM");
+                Session.Watch(() => loudest = System.Math.Max(loudest, bgm.volume));
+            };
             Assert.Contains("♪ BGM stopped", s.Continue(("SoundManager.volume", 1), ("PlayerData.StageNumber", 6), ("PlayerData.MeterCount", 400), ("PlayerData.PlayerHp", 5000), ("PlayerData.PlayerMaxHp", 5000)));
             Assert.Equal(1f / 3, loudest);
         }

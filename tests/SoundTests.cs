@@ -7,7 +7,7 @@ namespace DarkBloodTests
 {
     public class SoundTests
     {
-        static AudioSource Source(string field)
+        internal static AudioSource Source(string field)
         {
             return (AudioSource)typeof(SoundManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SoundManager.GetInstance());
         }
