@@ -6,13 +6,13 @@ public class SkillLoad : MonoBehaviour
     // Excelデータのファイル場所（Resourcesフォルダの中）
     private const string data_file = "Data/SkillData";
 
-    // Excelencedデータ
+    // Excelデータ
     private Entity_SkillData skillData;
 
     //降順で入れる
     void GetExcelData()
     {
-        // Excelencedデータの読み込み
+        // Excelデータの読み込み
         skillData = Resources.Load(data_file) as Entity_SkillData;
         if (skillData == null)
         {
