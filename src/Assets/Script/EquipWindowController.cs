@@ -199,7 +199,7 @@ public class EquipWindowController : MonoBehaviour {
 	}
 
 	// アイテムクリック時の処理
-	public void OnClickItem(GameObject gameObject, EquipItemInfo itemId)
+	public void OnClickItem(GameObject gameObject, EquipItemInfo itemInfo)
 	{
 		//カーソル位置を更新
 		cursorObject.transform.localPosition = gameObject.transform.localPosition;
@@ -218,7 +218,7 @@ public class EquipWindowController : MonoBehaviour {
 				trash = !equipLoad.isEmptyEquipSlot((EquipLoad.EquipType)equipSelect.ItemIndex);
 				break;
 			case EquipSelect.Type.ItemSlot:
-				equip = equipLoad.isCanEquipItem(itemId.Id);
+				equip = equipLoad.isCanEquipItem(itemInfo.Id);
 				trash = true;
 				break;
 		}
@@ -238,42 +238,42 @@ public class EquipWindowController : MonoBehaviour {
 	/// <summary>
 	/// アイテム説明を表示
 	/// </summary>
-	/// <param name="itemId"></param>
+	/// <param name="itemInfo"></param>
 	/// <param name="type"></param>
-	private void UpdateItemDescription(EquipItemInfo itemId = null, EquipSelect.Type type = EquipSelect.Type.ItemSlot)
+	private void UpdateItemDescription(EquipItemInfo itemInfo = null, EquipSelect.Type type = EquipSelect.Type.ItemSlot)
 	{
 		string nameEquip = "装備品名 ", commentType = "種別", commentExplain = "説明", price = string.Empty;
 		int addAtkEquip = 0, addDefEquip = 0, addMagEquip = 0, addAgiEquip = 0;
 		int atkEquip = 0, defEquip = 0, magEquip = 0, agiEquip = 0;
-		if (itemId != null)
+		if (itemInfo != null)
 		{
-			nameEquip = itemId.Name;
-			commentType = itemId.EquipData.EquipComment1;
-			commentExplain = itemId.EquipData.EquipComment2;
+			nameEquip = itemInfo.Name;
+			commentType = itemInfo.EquipData.EquipComment1;
+			commentExplain = itemInfo.EquipData.EquipComment2;
 			//装備品攻撃力取得
-			addAtkEquip = itemId.Atk;
-			addDefEquip = itemId.Def;
-			addMagEquip = itemId.Mag;
-			addAgiEquip = itemId.EquipData.EquipAgi;
+			addAtkEquip = itemInfo.Atk;
+			addDefEquip = itemInfo.Def;
+			addMagEquip = itemInfo.Mag;
+			addAgiEquip = itemInfo.EquipData.EquipAgi;
 			//今つけている装備品攻撃力取得
-			EquipItemInfo atkitem = equipLoad.GetEquipSlotItem(equipLoad.GetEquipTypeByEquipItem(itemId.Id));
-			if (atkitem != null && type == EquipSelect.Type.ItemSlot)
+			EquipItemInfo equippedItem = equipLoad.GetEquipSlotItem(equipLoad.GetEquipTypeByEquipItem(itemInfo.Id));
+			if (equippedItem != null && type == EquipSelect.Type.ItemSlot)
 			{
-				atkEquip = atkitem.Atk;
-				defEquip = atkitem.Def;
-				magEquip = atkitem.Mag;
-				agiEquip = atkitem.EquipData.EquipAgi;
+				atkEquip = equippedItem.Atk;
+				defEquip = equippedItem.Def;
+				magEquip = equippedItem.Mag;
+				agiEquip = equippedItem.EquipData.EquipAgi;
 			}
 
 			//情報マスにゴールドもつける
 			if (IsShop)
 			{
-				price = string.Format("<color={0}>売値 {1}</color>", Lib.GetColorString(colorPrice), itemId.EquipData.SellPrice);
+				price = string.Format("<color={0}>売値 {1}</color>", Lib.GetColorString(colorPrice), itemInfo.EquipData.SellPrice);
 			}
 			if (IsBlacksmith)
 			{
 				string message = "強化不可";
-				if (itemId.IsCanPowerUp())
+				if (itemInfo.IsCanPowerUp())
 				{
 					message = string.Format("費用 魔石{0}個", GetPriceBlackSmith());
 				}
@@ -335,7 +335,7 @@ public class EquipWindowController : MonoBehaviour {
 					false,
 					true);
 				// 両手を持ちかえたらリセット！
-				if (equipSelect.ItemIndex == 0)
+				if ((EquipLoad.EquipType)equipSelect.ItemIndex == EquipLoad.EquipType.Weapon)
 				{
 					isCancelWeapon = true;
 				}

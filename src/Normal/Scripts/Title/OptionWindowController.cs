@@ -91,8 +91,8 @@ public class OptionWindowController : MonoBehaviour
         soundManager = SoundManager.GetInstance();
         playerData = PlayerData.GetInstance();
 
-        inputField.characterLimit = 6 + playerNameLengthPlus;
-        this.textNameEntryDesc.text = string.Format("最大{0}文字まで有効", 6);
+        inputField.characterLimit = PlayerData.MaxPlayerNameLength + playerNameLengthPlus;
+        this.textNameEntryDesc.text = string.Format("最大{0}文字まで有効", PlayerData.MaxPlayerNameLength);
     }
 
     private void Update()
@@ -325,9 +325,9 @@ public class OptionWindowController : MonoBehaviour
     private void CutPlayerName()
     {
         string name = this.inputField.text;
-        if (name.Length > 6)
+        if (name.Length > PlayerData.MaxPlayerNameLength)
         {
-            name = name.Substring(0, 6);
+            name = name.Substring(0, PlayerData.MaxPlayerNameLength);
         }
         this.inputField.text = name;
         this.UpdateNameEntryButton();

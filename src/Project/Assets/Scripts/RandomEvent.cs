@@ -331,7 +331,7 @@ public class RandomEvent : MonoBehaviour {
 	{
 		_eventType = EventType.EventEnd;
 		if(Probability.DetectFromPercent( 75)
-		&& playerData.PlayerLv < 999)
+		&& playerData.PlayerLv < PlayerData.PlayerLvMax)
 		{
 			playerData.LevelUpByItem();
 			_NormalEvent.SetMessage("全身から力がみなぎる！\n" + playerData.PlayerName + "はレベルアップした！");
