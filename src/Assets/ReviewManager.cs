@@ -41,8 +41,7 @@ public class ReviewManager : MonoBehaviour
     private static void ShowReviewPage()
     {
         SetReviewed(true);
-        string text = "market://details?id=com.example.darkblood";
-        Application.OpenURL(text);
+        Application.OpenURL("market://details?id=com.example.darkblood");
     }
 
     private static bool IsReviewed()

@@ -654,7 +654,7 @@ public class BattleEvent : MonoBehaviour {
         _NormalEvent.DisableInput();
 
         //敵、プレイヤーのターン経過
-        bool isMonsterAction = _MonsterData.MinusTurn(turn);
+        _MonsterData.MinusTurn(turn);
         UpdateMonsterTurn();
         UpdateMonsterHpGauge();
 
@@ -1223,12 +1223,9 @@ public class BattleEvent : MonoBehaviour {
         yield return new WaitForSeconds (wait);
         
         //スキルチェック
-        var isSkillEnable = SkillCheck();
+        SkillCheck();
 
         //メッセージチェック
-        string status = string.Empty;
-        string skill = string.Empty;
-
         string msg = string.Format("{0}は様子を見ている。", _MonsterData.MonsterName);
 
         //麻痺チェック
@@ -1667,8 +1664,6 @@ public class BattleEvent : MonoBehaviour {
 	{
 		if (playerData.isBadStatusForTurnDamage()) 
         {
-			float wait = 0;
-
 			playerData.ChangeStatusByTurn();
 			_PlayerStatus.ShowStatus(false);
 

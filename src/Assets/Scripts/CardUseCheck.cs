@@ -301,7 +301,6 @@ public class CardUseCheck : MonoBehaviour,
     float ShowAttackMessage() {
         CardStatus cardStatus = cardManager.GetCardStatus(CardIndex);
         MonsterData monsterData = battleEvent._MonsterData;
-        PlayerStatus playerStatus =  this.playerStatus;
 
         carddamage = 0;
         int healpoint = 0;
@@ -387,10 +386,10 @@ public class CardUseCheck : MonoBehaviour,
 
     int CalcDamage(CardStatus cardStatus, int atk, int def) {
         float cardPower = cardStatus.CardPower;
-        float powerHalfRateByAttribute = playerStatus.equipLoad.GetAttributePower(
+        float attributePowerRate = playerStatus.equipLoad.GetAttributePower(
             battleEvent._MonsterData.MonsterAtt, battleEvent.AttackWeaponPlusRate,
                 battleEvent.AttackOtherPlusRate);
-        return (int)Mathf.Max(1,cardPower*atk*powerHalfRateByAttribute-def);
+        return (int)Mathf.Max(1,cardPower*atk*attributePowerRate-def);
     }
 
     IEnumerator StartOverlap(int baseCardIndex) {
@@ -439,19 +438,19 @@ public class CardUseCheck : MonoBehaviour,
         CardStatus cardStatus = cardManager.GetCardStatus(CardIndex);
         string cardName = cardStatus.CardName;
         string cardDesc = string.Empty;
-        int avoidpercent = Mathf.RoundToInt((1000-Mathf.Min(GetAvoidPercent(),1000))/10f);
+        int hitPercent = Mathf.RoundToInt((1000-Mathf.Min(GetAvoidPercent(),1000))/10f);
         switch(cardStatus.EffectType) {
             case CardStatus.Effect.Slash:
-                cardDesc = string.Format(cardStatus.CardDesc,GetDirectDamage(),avoidpercent);
+                cardDesc = string.Format(cardStatus.CardDesc,GetDirectDamage(),hitPercent);
                 break;
             case CardStatus.Effect.Stab:
-                cardDesc = string.Format(cardStatus.CardDesc,GetDirectDamage(),avoidpercent);
+                cardDesc = string.Format(cardStatus.CardDesc,GetDirectDamage(),hitPercent);
                 break;
             case CardStatus.Effect.Blow:
-                cardDesc = string.Format(cardStatus.CardDesc,GetDirectDamage(),avoidpercent);
+                cardDesc = string.Format(cardStatus.CardDesc,GetDirectDamage(),hitPercent);
                 break;
             case CardStatus.Effect.Spell:
-                cardDesc = string.Format(cardStatus.CardDesc,GetMagicDamage(),avoidpercent);
+                cardDesc = string.Format(cardStatus.CardDesc,GetMagicDamage(),hitPercent);
                 break;
             case CardStatus.Effect.Heal:
                 cardDesc = string.Format(cardStatus.CardDesc,GetHealPoint());

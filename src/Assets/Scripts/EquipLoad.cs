@@ -451,8 +451,6 @@ public class EquipLoad : MonoBehaviour
 	/// <returns><c>true</c>, if equip item was caned, <c>false</c> otherwise.</returns>
 	/// <param name="equipId">Equip identifier.</param>
 	public bool isCanEquipItem(int equipId) {
-		EquipData equipData = GetEquipData (equipId);
-
 		// 盾、武器装備の場合
         if ( isTwoHandedWeapon(equipId) ) {
 			// 現在盾、武器に装備品が装備されているかチェック
