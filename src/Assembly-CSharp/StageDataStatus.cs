@@ -4,7 +4,7 @@ using UnityEngine;
 public class StageDataStatus : MonoBehaviour
 {
     private Entity_StageData stageData;
-    private List<StageData> listGrowthType = new List<StageData>();
+    private List<StageData> listStageData = new List<StageData>();
 
     private string data_file = "Data/StageData";
 
@@ -25,7 +25,7 @@ public class StageDataStatus : MonoBehaviour
         // 稼働クラス用のデータを作成
         for (int i = 0; i < stageData.sheets[0].list.Count; i++)
         {
-            listGrowthType.Add(new StageData()
+            listStageData.Add(new StageData()
             {
                 Id = stageData.sheets[0].list[i].Id,
                 Name = stageData.sheets[0].list[i].Name,
@@ -40,13 +40,13 @@ public class StageDataStatus : MonoBehaviour
             });
         }
 
-        Debug.Log("ステージの名前_" + listGrowthType[0].Name);
+        Debug.Log("ステージの名前_" + listStageData[0].Name);
     }
 
     public StageData GetData(int id)
     {
         // ステータスを返す
-        foreach(StageData data in listGrowthType)
+        foreach(StageData data in listStageData)
         {
             if(data.Id == id)
             {

@@ -436,8 +436,8 @@ public class PlayerData : MonoBehaviour {
 
   public void Backup()
   {
-    string restore = PreviewLabs.PlayerPrefs.GetString(KEY_PLAYER_NAME + BACKUP_SUFFIX, string.Empty);
-    if (restore.Length == 0) {
+    string backupName = PreviewLabs.PlayerPrefs.GetString(KEY_PLAYER_NAME + BACKUP_SUFFIX, string.Empty);
+    if (backupName.Length == 0) {
       PreviewLabs.PlayerPrefs.SetString(KEY_PLAYER_NAME + BACKUP_SUFFIX, PlayerName);
       PreviewLabs.PlayerPrefs.SetInt(KEY_PLAYER_RANK + BACKUP_SUFFIX, PlayerRank);
       PreviewLabs.PlayerPrefs.SetInt(KEY_PLAYER_LV + BACKUP_SUFFIX, PlayerLv);
@@ -695,17 +695,17 @@ public class PlayerData : MonoBehaviour {
   {
     bool wasHpFull = isHpFull();
     int levelUp = 0;
-    GrowthTypeData g = growthTypeStatus.GetData(growthType);
+    GrowthTypeData growthData = growthTypeStatus.GetData(growthType);
     while(isCanLeveUp())
     {
       ++levelUp;
       playerExp -= GetNextExperienceByLevelUp();
       playerLv = Mathf.Min(PlayerLv + 1, PlayerLvMax);
-      playerMaxHp += g.Hp;
-      playerAtk += g.Atk;
-      playerDef += g.Def;
-      playerMag += g.Mag;
-      playerAgi += g.Agi;
+      playerMaxHp += growthData.Hp;
+      playerAtk += growthData.Atk;
+      playerDef += growthData.Def;
+      playerMag += growthData.Mag;
+      playerAgi += growthData.Agi;
 
       if(wasHpFull)
       {

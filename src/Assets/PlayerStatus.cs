@@ -265,10 +265,10 @@ public class PlayerStatus : MonoBehaviour
 
     public static PlayerStatus GetInstance()
     {
-        GameObject gameObject = GameObject.Find("GameEventManager");
-        if (gameObject != null)
+        GameObject gameEventManager = GameObject.Find("GameEventManager");
+        if (gameEventManager != null)
         {
-            return gameObject.GetComponent<PlayerStatus>();
+            return gameEventManager.GetComponent<PlayerStatus>();
         }
         return null;
     }
@@ -324,21 +324,21 @@ public class PlayerStatus : MonoBehaviour
     public void StatusCalc()
     {
         bool isInBattle = BattleEvent.GetInstance().IsInBattle;
-        float num = isInBattle ? (1f + playerData.SkillUpPercentAtk) : 1f;
-        float num2 = isInBattle ? (1f + playerData.SkillUpPercentDef) : 1f;
-        float num3 = isInBattle ? (1f + playerData.SkillUpPercentMagic) : 1f;
-        float num4 = isInBattle ? (1f + playerData.SkillUpPercentAvoid) : 1f;
-        float num5 = playerData.IsStone ? playerData.StoneMinusPercent : 1f;
+        float atkUpRate = isInBattle ? (1f + playerData.SkillUpPercentAtk) : 1f;
+        float defUpRate = isInBattle ? (1f + playerData.SkillUpPercentDef) : 1f;
+        float magUpRate = isInBattle ? (1f + playerData.SkillUpPercentMagic) : 1f;
+        float avoidUpRate = isInBattle ? (1f + playerData.SkillUpPercentAvoid) : 1f;
+        float stoneRate = playerData.IsStone ? playerData.StoneMinusPercent : 1f;
         Equip_Atk = Rhand_Atk + Lhand_Atk + Head_Atk + Body_Atk + Acce01_Atk + Acce02_Atk;
         Equip_Def = Rhand_Def + Lhand_Def + Head_Def + Body_Def + Acce01_Def + Acce02_Def;
         Equip_Mag = Rhand_Mag + Lhand_Mag + Head_Mag + Body_Mag + Acce01_Mag + Acce02_Mag;
         Equip_Agi = Rhand_Agi + Lhand_Agi + Head_Agi + Body_Agi + Acce01_Agi + Acce02_Agi;
-        AtkTotal = Mathf.Clamp((int)(((float)(playerData.PlayerAtk + Equip_Atk) * num * num5)), 0, MaxTotalParam);
-        DefTotal = Mathf.Clamp((int)(((float)(playerData.PlayerDef + Equip_Def) * num2 * num5)), 0, MaxTotalParam);
-        MagTotal = Mathf.Clamp((int)(((float)(playerData.PlayerMag + Equip_Mag) * num3 * num5)), 0, MaxTotalParam);
+        AtkTotal = Mathf.Clamp((int)(((playerData.PlayerAtk + Equip_Atk) * atkUpRate * stoneRate)), 0, MaxTotalParam);
+        DefTotal = Mathf.Clamp((int)(((playerData.PlayerDef + Equip_Def) * defUpRate * stoneRate)), 0, MaxTotalParam);
+        MagTotal = Mathf.Clamp((int)(((playerData.PlayerMag + Equip_Mag) * magUpRate * stoneRate)), 0, MaxTotalParam);
         AgiTotal = playerData.PlayerAgi + Equip_Agi;
-        AvoidRate = (int)Mathf.Clamp(((avoidRateMin + (float)AgiTotal * avoidCalcRate) * num4 * num5), 0f, avoidRateMax);
-        TrapAvoidRate = (int)Mathf.Clamp(((trapAvoidRateMin + (float)AgiTotal * avoidCalcRate) * num5), 0f, trapAvoidRateMax);
+        AvoidRate = (int)Mathf.Clamp(((avoidRateMin + AgiTotal * avoidCalcRate) * avoidUpRate * stoneRate), 0f, avoidRateMax);
+        TrapAvoidRate = (int)Mathf.Clamp(((trapAvoidRateMin + AgiTotal * avoidCalcRate) * stoneRate), 0f, trapAvoidRateMax);
     }
 
     public void ShowStatus(bool isUpdateStatusUp = false)
@@ -425,79 +425,79 @@ public class PlayerStatus : MonoBehaviour
         playerHpGauge.fillAmount = (float)playerData.PlayerHp / (float)playerData.PlayerMaxHp;
         playerExpGauge.fillAmount = (float)playerData.PlayerExp / (float)playerData.GetNextExperienceByLevelUp();
         ShowMeter();
-        string text = battleEvent.IsInBattle ? textStatusUpInfo.text : string.Empty;
+        string statusUpText = battleEvent.IsInBattle ? textStatusUpInfo.text : string.Empty;
         if (battleEvent.IsInBattle && isUpdateStatusUp)
         {
-            text = string.Empty;
+            statusUpText = string.Empty;
             if (playerData.SkillUpPercentAtk > 0f)
             {
-                text += $"攻撃+{playerData.SkillUpPercentAtk * 100f:00}%";
+                statusUpText += $"攻撃+{playerData.SkillUpPercentAtk * 100f:00}%";
             }
             if (playerData.SkillUpPercentDef > 0f)
             {
-                if (text.Length > 0)
+                if (statusUpText.Length > 0)
                 {
-                    text += "\n";
+                    statusUpText += "\n";
                 }
-                text += $"防御+{playerData.SkillUpPercentDef * 100f:00}%";
+                statusUpText += $"防御+{playerData.SkillUpPercentDef * 100f:00}%";
             }
             if (playerData.SkillUpPercentMagic > 0f)
             {
-                if (text.Length > 0)
+                if (statusUpText.Length > 0)
                 {
-                    text += "\n";
+                    statusUpText += "\n";
                 }
-                text += $"魔法+{playerData.SkillUpPercentMagic * 100f:00}%";
+                statusUpText += $"魔法+{playerData.SkillUpPercentMagic * 100f:00}%";
             }
             if (playerData.SkillUpPercentAvoid > 0f)
             {
-                if (text.Length > 0)
+                if (statusUpText.Length > 0)
                 {
-                    text += "\n";
+                    statusUpText += "\n";
                 }
-                text += $"回避x{1f + playerData.SkillUpPercentAvoid:0.0}";
+                statusUpText += $"回避x{1f + playerData.SkillUpPercentAvoid:0.0}";
             }
             if (battleEvent._MonsterData.DownDefPercent > 0f)
             {
-                if (text.Length > 0)
+                if (statusUpText.Length > 0)
                 {
-                    text += "\n";
+                    statusUpText += "\n";
                 }
-                text += Lib.GetStringWithColorTag($"敵の防御-{battleEvent._MonsterData.DownDefPercent * 100f:00}%", colorStatusDownEnemy);
+                statusUpText += Lib.GetStringWithColorTag($"敵の防御-{battleEvent._MonsterData.DownDefPercent * 100f:00}%", colorStatusDownEnemy);
             }
         }
-        textStatusUpInfo.text = text;
+        textStatusUpInfo.text = statusUpText;
         textStatusUpInfo.gameObject.SetActive(battleEvent.IsInBattle);
         turnCount.text = $"{playerData.PlayerTurn}ターン";
         turnCount.gameObject.SetActive(playerData.IsInArena());
         SetMessageWindowColor(MainMessageWindow);
-        string text2 = "プレイ回数\u3000\n最大ダメージ\n";
-        string text3 = equipLoad.GetEquipAttributeStatusDesc(battleEvent.AttackWeaponPlusRate, battleEvent.AttackOtherPlusRate);
-        if (text3.Length > 0)
+        string statusLabels = "プレイ回数\u3000\n最大ダメージ\n";
+        string attributeDesc = equipLoad.GetEquipAttributeStatusDesc(battleEvent.AttackWeaponPlusRate, battleEvent.AttackOtherPlusRate);
+        if (attributeDesc.Length > 0)
         {
-            text3 = Lib.GetStringWithColorTag(text3, colorAttackAttribute);
+            attributeDesc = Lib.GetStringWithColorTag(attributeDesc, colorAttackAttribute);
         }
-        statusMessageWindowText.text = text2 + text3;
+        statusMessageWindowText.text = statusLabels + attributeDesc;
     }
 
     public void ShowMeter()
     {
         int length = _StageDataStatus.GetData(playerData.StageNumber).Length;
-        int num = Mathf.Min(playerData.MeterCount, length);
-        MeterGauge.fillAmount = (float)num / (float)length;
+        int shownMeter = Mathf.Min(playerData.MeterCount, length);
+        MeterGauge.fillAmount = (float)shownMeter / (float)length;
         if (playerData.IsInArena())
         {
-            num = 0;
+            shownMeter = 0;
         }
-        meterText.text = num.ToString();
+        meterText.text = shownMeter.ToString();
     }
 
     private string GetTotalEquipParamString(int param)
     {
-        string text = param.ToString();
-        string text2 = (param < 0) ? string.Empty : "+";
+        string paramText = param.ToString();
+        string sign = (param < 0) ? string.Empty : "+";
         Color color = (param == 0) ? colorTotalEquipParamNormal : ((param > 0) ? colorTotalEquipParamPlus : colorTotalEquipParamMinus);
-        return Lib.GetStringWithColorTag(text2 + text, color);
+        return Lib.GetStringWithColorTag(sign + paramText, color);
     }
 
     private string GetParamString(int param)
@@ -519,13 +519,13 @@ public class PlayerStatus : MonoBehaviour
         ShowStatus();
     }
 
-    public void SetMessageWindowColor(GameObject gameObject)
+    public void SetMessageWindowColor(GameObject messageWindow)
     {
-        Image component = gameObject.GetComponent<Image>();
-        if (component != null)
+        Image image = messageWindow.GetComponent<Image>();
+        if (image != null)
         {
-            float num = (float)playerData.PlayerHp / (float)playerData.PlayerMaxHp * 100f;
-            component.color = ((num > percentHpWarning) ? Color.white : colorHpWarning);
+            float hpPercent = (float)playerData.PlayerHp / (float)playerData.PlayerMaxHp * 100f;
+            image.color = ((hpPercent > percentHpWarning) ? Color.white : colorHpWarning);
         }
     }
 }

@@ -10,39 +10,39 @@ public static class Probability
 
     public static bool DetectFromPercent(float percent)
     {
-        int num = 0;
+        int decimalDigits = 0;
         if (percent.ToString(System.Globalization.CultureInfo.InvariantCulture).IndexOf(".") > 0)
         {
-            num = percent.ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.')[1].Length;
+            decimalDigits = percent.ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.')[1].Length;
         }
-        int num2 = (int)Mathf.Pow(10f, num);
-        int num3 = 100 * num2;
-        int num4 = (int)((float)num2 * percent);
-        return Random.Range(0, num3) < num4;
+        int scale = (int)Mathf.Pow(10f, decimalDigits);
+        int range = 100 * scale;
+        int threshold = (int)(scale * percent);
+        return Random.Range(0, range) < threshold;
     }
 
     public static T DetermineFromDict<T>(Dictionary<T, int> targetDict)
     {
-        Dictionary<T, float> dictionary = new Dictionary<T, float>();
+        Dictionary<T, float> floatDict = new Dictionary<T, float>();
         foreach (KeyValuePair<T, int> item in targetDict)
         {
-            dictionary.Add(item.Key, item.Value);
+            floatDict.Add(item.Key, item.Value);
         }
-        return DetermineFromDict(dictionary);
+        return DetermineFromDict(floatDict);
     }
 
     public static T DetermineFromDict<T>(Dictionary<T, float> targetDict)
     {
-        float num = 0f;
+        float total = 0f;
         foreach (float value in targetDict.Values)
         {
-            num += value;
+            total += value;
         }
-        float num2 = Random.Range(0f, num);
+        float roll = Random.Range(0f, total);
         foreach (KeyValuePair<T, float> item in targetDict)
         {
-            num2 -= item.Value;
-            if (num2 < 0f)
+            roll -= item.Value;
+            if (roll < 0f)
             {
                 return item.Key;
             }

@@ -59,10 +59,10 @@ public class FadeWindowController : MonoBehaviour {
 		gameObject.SetActive(true);
 		// 表示設定
 		int count = (int)(interval / intervalTick);
-		float plus = percent / count;
+		float alphaStep = percent / count;
 		for(int i = 0; i < count; i++)
 		{
-			SetFadeAlpha(plus * i);
+			SetFadeAlpha(alphaStep * i);
 			yield return new WaitForSeconds(intervalTick);
 		}
 		SetFadeAlpha(percent);
@@ -90,10 +90,10 @@ public class FadeWindowController : MonoBehaviour {
 		gameObject.SetActive(true);
 		// 表示設定
 		int count = (int)(interval / intervalTick);
-		float plus = currentAlpha / count;
+		float alphaStep = currentAlpha / count;
 		for (int i = 0; i < count; i++)
 		{
-			SetFadeAlpha(Mathf.Max(0, currentAlpha - plus * i));
+			SetFadeAlpha(Mathf.Max(0, currentAlpha - alphaStep * i));
 			yield return new WaitForSeconds(intervalTick);
 		}
 		SetFadeAlpha(0);

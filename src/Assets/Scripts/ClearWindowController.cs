@@ -66,7 +66,7 @@ public class ClearWindowController : MonoBehaviour
     //update Trophy 
     void UpdateTrophy() {
         Sprite sprite = null;
-        int item = 0, fixedItem = 0;
+        int stage09Item = 0, stage10Item = 0;
         int turn = playerData.PlayerTurn;
         playerData.SetClearFlag(playerData.StageNumber,true);
 
@@ -79,18 +79,18 @@ public class ClearWindowController : MonoBehaviour
         if(turn<turnGold) {
             sprite = spriteGoldTrophy;
             trophyName = "ゴールド";
-            item =  stage09GoldItem;
-            fixedItem = stage10GoldItem;
+            stage09Item =  stage09GoldItem;
+            stage10Item = stage10GoldItem;
         } else if(turn<turnSilver) {
             sprite = spriteSilverTrophy;
             trophyName = "シルバー";
-            item =  stage09SilverItem;
-            fixedItem = stage10SilverItem;
+            stage09Item =  stage09SilverItem;
+            stage10Item = stage10SilverItem;
         } else {
             sprite = spriteBronzeTrophy;
             trophyName = "ブロンズ";
-            item =  stage09BronzeItem;
-            fixedItem = stage10BronzeItem;
+            stage09Item =  stage09BronzeItem;
+            stage10Item = stage10BronzeItem;
         }
         if(playerData.IsInArena()) {
             textTrophy.text = string.Format("{0}トロフィー",trophyName);
@@ -115,9 +115,9 @@ public class ClearWindowController : MonoBehaviour
         } else {
             int itemid = 0;
             if(playerData.StageNumber==9) {
-                itemid = item;
+                itemid = stage09Item;
             } else if(playerData.StageNumber==10) {
-                itemid = fixedItem;
+                itemid = stage10Item;
             }
             equipData = _EquipLoad.GetEquipData(itemid);
             textItemName.text = equipData.EquipName;

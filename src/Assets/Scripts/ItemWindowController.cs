@@ -92,8 +92,8 @@ public class ItemWindowController : MonoBehaviour {
 	{
 		UpdateButtonText();
 
-		var itemCount = itemLoad.MaxItemCount;
-		for (var i = 0; i < itemCount; i++)
+		var maxItemCount = itemLoad.MaxItemCount;
+		for (var i = 0; i < maxItemCount; i++)
 		{
 			var imgName = "Item000";
 			var itemId = 0;

@@ -152,10 +152,10 @@ public class ShopEvent : MonoBehaviour
     for (int i = 1; i <= columnCount; ++i)  // 列
     {
       string key = string.Format("Item{0}_{1}", i, lineCount);
-      Transform childGameObject = this.ShopWindow.transform.Find(key);
-      if (childGameObject)
+      Transform childTransform = this.ShopWindow.transform.Find(key);
+      if (childTransform)
       {
-        GameObject itemChild = childGameObject.gameObject;
+        GameObject itemChild = childTransform.gameObject;
         listItemObject.Add(itemChild);
         listItemImage.Add(itemChild.GetComponent<Image>());
         listItemSelect.Add(itemChild.GetComponent<ItemSelect>());
@@ -167,10 +167,10 @@ public class ShopEvent : MonoBehaviour
     for (int i = 1; i <= columnCount; ++i)
     {
       string key = string.Format("Equip{0}_{1}", i, lineCount);
-      Transform childGameObject = this.ShopWindow.transform.Find(key);
-      if (childGameObject)
+      Transform childTransform = this.ShopWindow.transform.Find(key);
+      if (childTransform)
       {
-        GameObject itemChild = childGameObject.gameObject;
+        GameObject itemChild = childTransform.gameObject;
         listEquipObject.Add(itemChild);
         listEquipImage.Add(itemChild.GetComponent<Image>());
         EquipSelect es = itemChild.GetComponent<EquipSelect>();
@@ -418,7 +418,7 @@ public class ShopEvent : MonoBehaviour
   }
   
   // Equip clicked
-  public void OnClickEquip(GameObject gameObject, EquipItemInfo itemId)
+  public void OnClickEquip(GameObject gameObject, EquipItemInfo itemInfo)
   {
     // カーソルを指定位置に表示させる
     cursorObject.transform.localPosition = gameObject.transform.localPosition;
@@ -430,7 +430,7 @@ public class ShopEvent : MonoBehaviour
     UpdateEquipDescription(equipSelect.ItemInfo.Id, equipSelect.SlotType);
     //
     // 所持金と価格の比較
-    int equipPrice = equipLoad._EquipStatus.GetItemData(itemId.Id).EquipPrice;
+    int equipPrice = equipLoad._EquipStatus.GetItemData(itemInfo.Id).EquipPrice;
     EnableButton(playerData.GoldCount >= equipPrice);
   }
   

@@ -87,10 +87,10 @@ public class TutorialController : MonoBehaviour
     // インスタンス情報の取得
     public static TutorialController GetInstance()
     {
-        GameObject gameObject = GameObject.Find("GameManager");
-        if (gameObject != null)
+        GameObject gameManager = GameObject.Find("GameManager");
+        if (gameManager != null)
         {
-            return gameObject.GetComponent<TutorialController>();
+            return gameManager.GetComponent<TutorialController>();
         }
         return null;
     }
@@ -576,15 +576,15 @@ public class TutorialController : MonoBehaviour
         WarpLock.SetActive(false);
     }
 
-    private void EnableObject(GameObject gameObject)
+    private void EnableObject(GameObject unlocked)
     {
         TutorialLockPanel.SetActive(true);
-        CardLock.SetActive(CardLock != gameObject);
-        ItemLock.SetActive(ItemLock != gameObject);
-        StatusLock.SetActive(StatusLock != gameObject);
-        AdvanceLock.SetActive(AdvanceLock != gameObject);
-        WarpLock.SetActive(WarpLock != gameObject);
-        OptionLock.SetActive(OptionLock != gameObject);
+        CardLock.SetActive(CardLock != unlocked);
+        ItemLock.SetActive(ItemLock != unlocked);
+        StatusLock.SetActive(StatusLock != unlocked);
+        AdvanceLock.SetActive(AdvanceLock != unlocked);
+        WarpLock.SetActive(WarpLock != unlocked);
+        OptionLock.SetActive(OptionLock != unlocked);
     }
     #endregion
 

@@ -156,25 +156,25 @@ public class NormalEvent : MonoBehaviour {
     /// </summary>
     /// <returns></returns>
     int GetSelectEventIndex() {
-        EventType tEvent = EventType.None;
-        RandomEvent.EventType eventType = RandomEvent.EventType.Normal;
+        EventType eventType = EventType.None;
+        RandomEvent.EventType randomEventType = RandomEvent.EventType.Normal;
 
         //---------------------------
         // 最終ボス：必殺撃破時は戦闘確定
         //---------------------------
         bool bBossBattle = _BattleEvent.IsBossBattle();
         if (bBossBattle || Probability.DetectFromPercent(percentBattle)) {
-            tEvent = EventType.Battle;
+            eventType = EventType.Battle;
         } else if (Probability.DetectFromPercent(percentRandom)) {
-            tEvent = EventType.Random;
-            eventType = _RandomEvent.SelectEvent();
+            eventType = EventType.Random;
+            randomEventType = _RandomEvent.SelectEvent();
         } else if (Probability.DetectFromPercent(percentShop)) {
-            tEvent = EventType.Shop;
+            eventType = EventType.Shop;
         } else {
-            tEvent = EventType.Treasure;
+            eventType = EventType.Treasure;
         }
 
-        return GetEventIndex(tEvent, eventType);
+        return GetEventIndex(eventType, randomEventType);
     }
 
     /// <summary>
@@ -621,9 +621,9 @@ public class NormalEvent : MonoBehaviour {
     /// <summary>
     /// メインボタンを使用可能にする（戦闘などで呼ばせる）
     /// </summary>
-    /// <param name="isEnable"></param>
-    public void EnableInput(bool isEnable = false) {
-        ToutchCancelPanel.SetActive(isEnable);
+    /// <param name="isDisable"></param>
+    public void EnableInput(bool isDisable = false) {
+        ToutchCancelPanel.SetActive(isDisable);
     }
 
     /// <summary>

@@ -81,9 +81,9 @@ public class CardManager : MonoBehaviour {
     // インスタンスの作成
     public static CardManager GetInstance() {
         // シーンからインスタンスを取る
-        GameObject gameObject = GameObject.Find("GameManager");
-        if (gameObject != null) {
-            return gameObject.GetComponent<CardManager>();
+        GameObject gameManager = GameObject.Find("GameManager");
+        if (gameManager != null) {
+            return gameManager.GetComponent<CardManager>();
         }
         return null;
     }
@@ -222,8 +222,8 @@ public class CardManager : MonoBehaviour {
     }
 
     public void Backup() {
-        string was = PreviewLabs.PlayerPrefs.GetString(KEY_LIST_CARD_ID + BACKUP_SUFFIX, string.Empty);
-        if (was.Length == 0) {
+        string backupCardIds = PreviewLabs.PlayerPrefs.GetString(KEY_LIST_CARD_ID + BACKUP_SUFFIX, string.Empty);
+        if (backupCardIds.Length == 0) {
             PreviewLabs.PlayerPrefs.SetString(KEY_LIST_CARD_ID + BACKUP_SUFFIX, Lib.GetStringByIntList(listWorkSave));
             PreviewLabs.PlayerPrefs.SetInt(KEY_IS_SHOW_CARD_SCREEN + BACKUP_SUFFIX, Lib.GetIntValueByBool(IsShowCardScreen()));
         }
@@ -421,24 +421,24 @@ public class CardManager : MonoBehaviour {
     /// </summary>
     /// <param name="cardIndex"></param>
     public void ChangeCardEnableSkill(int cardIndex) {
-        bool enable = !GetCardStatus(cardIndex).IsSkillDisable;
+        bool isDisable = !GetCardStatus(cardIndex).IsSkillDisable;
         SoundManager.SE seType = SoundManager.SE.ButtonPush;
 
         // ステータス変更
-        GetCardStatus(cardIndex).IsSkillDisable = enable;
+        GetCardStatus(cardIndex).IsSkillDisable = isDisable;
         Entity_SkillData.Param skillData = GetSkillData();
 
         if (skillData == null) {
             seType = SoundManager.SE.AttackMiss;
-            enable = !enable;
+            isDisable = !isDisable;
             // スキル効果がnullの場合は無効化できないので逆戻しする
-            GetCardStatus(cardIndex).IsSkillDisable = enable;
+            GetCardStatus(cardIndex).IsSkillDisable = isDisable;
         } else {
             // スキルの説明文を更新
             BattleEvent.GetInstance().SkillMainText.text = GetSkillDescription(skillData);
         }
         Image imageRect = listCardImageRect[cardIndex];
-        imageRect.enabled = !enable;
+        imageRect.enabled = !isDisable;
 
         SoundManager.GetInstance().PlaySE(seType);
     }
